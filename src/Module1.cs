@@ -16,7 +16,6 @@ static internal partial class Module
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="GetAsyncKeyState", CallingConvention=CallingConvention.Cdecl)] public static extern short GetAsyncKeyState(int p0);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXMatrixLookAtLH", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe D3DXMATRIX *D3DXMatrixLookAtLH(D3DXMATRIX *p0, D3DXVECTOR3 *p1, D3DXVECTOR3 *p2, D3DXVECTOR3 *p3);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXMatrixRotationAxis", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe D3DXMATRIX *D3DXMatrixRotationAxis(D3DXMATRIX *p0, D3DXVECTOR3 *p1, float p2);
-    [DllImport("ザ・ねずみ無双.dll", EntryPoint="GameLoop", CallingConvention=CallingConvention.Cdecl)] public static extern void GameLoop();
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="DefWindowProcA", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int DefWindowProcA(HWND__ *p0, uint p1, uint p2, int p3);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="MessageBoxA", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int MessageBoxA(HWND__ *p0, sbyte *p1, sbyte *p2, uint p3);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="PostQuitMessage", CallingConvention=CallingConvention.Cdecl)] public static extern void PostQuitMessage(int p0);
