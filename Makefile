@@ -19,7 +19,8 @@ build:
 test: build
 	dotnet build tests -c Release -o build/tests --nologo -v q
 	cp "build/$(NAME)" build/Game.exe.config build/tests/
-	$(MONO) $(XUNIT) build/tests/Tests.dll -noshadow
+	rm -rf build/tests/data && cp -r data build/tests/
+	cd build/tests && $(MONO) $(XUNIT) Tests.dll -noshadow
 
 run: build
 	$(MONO) build/Game.exe

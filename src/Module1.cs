@@ -2004,6 +2004,7 @@ static internal partial class Module
     static public unsafe CSkinMesh9 *ta(CSkinMesh9 *a)
     {
         pr((_D3DXMATRIXA16 *)((byte *)(a) + 368));
+        *(int *)(a) = 0;
         *(int *)((byte *)(a) + 352) = 0;
         *(int *)((byte *)(a) + 324) = 0;
         *(int *)((byte *)(a) + 328) = 0;
