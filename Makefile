@@ -5,7 +5,7 @@ NAME := $(shell grep -m1 -o 'DllImport[^"]*"[^"]*' src/Module1.cs | cut -d'"' -f
 UB := $(shell grep -o 'EntryPoint="?ub@[^"]*' src/Module1.cs | cut -d'"' -f2)
 MONO32 ?= /opt/mono32
 MONO := MONO_CFG_DIR=$(MONO32)/etc $(MONO32)/usr/bin/mono-sgen
-XUNIT := $(HOME)/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+XUNIT = $(shell dotnet nuget locals global-packages -l | sed "s/^global-packages: //")xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 CC32 ?= gcc -m32
 
 .PHONY: build test run

@@ -58,3 +58,14 @@ static unsafe class Host
         Module.ActiveWindow = 1;
     }
 }
+
+static unsafe class Ranks
+{
+    public static int Score(int i)
+    {
+        fixed (RANKING *r = Module.Rank)
+        {
+            return *(int *)((byte *)(r + i) + 8);
+        }
+    }
+}
