@@ -506,7 +506,7 @@ static internal partial class Module
             {
                 uint size = *(uint *)((byte *)(&r) + 12);
                 *(uint *)(desc) = 36;
-                *(uint *)(desc + 4) = 0x20C0;
+                *(uint *)(desc + 4) = 0x8002;
                 *(uint *)(desc + 8) = size;
                 *(void **)(desc + 16) = *(void **)(&r);
                 void **vt = *(void ***)(lpDS);

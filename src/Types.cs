@@ -48,7 +48,7 @@ public struct _D3DXMATRIXA16 { public D3DXMATRIX m; }
 [StructLayout(LayoutKind.Sequential, Size = 24)] public struct MAPOBJ { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] public struct MAPCHIP { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] public struct EXATHOLD { }
-[StructLayout(LayoutKind.Sequential, Size = 48)] public struct D3DXMESHCONTAINER_DERIVED { }
+[StructLayout(LayoutKind.Sequential, Size = 44)] public struct D3DXMESHCONTAINER_DERIVED { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] public struct RANKING { }
 
 public enum _D3DFORMAT { D3DFMT_UNKNOWN = 0, D3DFMT_A8R8G8B8 = 21 }

@@ -112,7 +112,7 @@ public unsafe class CombatTests
         short action = 1, lockT = 0;
         Module.Enemy_MovePattern(&action, &lockT, 0, 2);
         Assert.Equal(1, lockT);
-        Assert.True(action == 5 || action == 4 || action >= 10 || action == 5);
+        Assert.Contains(action, new short[] { 4, 5, 10, 11, 12, 13 });
         lockT = (short)(Module.LockTime + 1);
         action = 3;
         Module.Enemy_MovePattern(&action, &lockT, 0, 1);
