@@ -24,8 +24,10 @@ static unsafe class Host
     /// <summary>Holds the keys that one input line names, as the stand-in's Present does.</summary>
     public static void Keys(string line)
     {
-        ((delegate* unmanaged[Cdecl]<byte *, void>)dlsym(Lib, "KeyLine"))(
-            (byte *)Marshal.StringToHGlobalAnsi(line));
+        fixed (byte *l = Module.Ansi(line))
+        {
+            ((delegate* unmanaged[Cdecl]<byte *, void>)dlsym(Lib, "KeyLine"))(l);
+        }
     }
 
     /// <summary>What the stand-ins print while the action runs.</summary>
