@@ -46,8 +46,8 @@ static internal partial class Module
 
     /// <summary>
     /// Records the functions below walk: HOLE is a position; NEEDLE a position, a speed and the
-    /// live flag at +24; LASER a position, the angle at +12, the width at +16 and the live flag at
-    /// +20; CSMOKE a position, a speed, the alpha at +24 and the live flag at +26; MAPOBJ a position
+    /// live flag at +24; LASER a position, the angle at +12 and the width at +16; CSMOKE a
+    /// position, a speed, the alpha at +24 and the live flag at +26; MAPOBJ a position
     /// whose y is its top, the radius at +12 and the obstacle code at +16; RANKING an 8-byte name
     /// and the score at +8.
     /// </summary>
@@ -639,21 +639,20 @@ static internal partial class Module
             *(D3DXVECTOR3 *)(l) = vPos;
             *(float *)((byte *)(l) + 12) = fRot;
             *(float *)((byte *)(l) + 16) = fCharge * 5F;
-            *(short *)((byte *)(l) + 20) = 1;
         }
 
     }
 
     /// <summary>
-    /// A hit when the target lies ahead of the laser's start and no further from the beam than
-    /// fSize plus the beam's half width.
+    /// A hit while the laser fires (Weapon_No 4, wAttack 3) when the target lies ahead of the
+    /// laser's start and no further from the beam than fSize plus the beam's half width.
     /// </summary>
     static public unsafe short HitLaser(D3DXVECTOR3 vPos, float fSize)
     {
         D3DXVECTOR3 v;
         fixed (LASER *l = &Laser)
         {
-            if (*(short *)((byte *)(l) + 20) == 0)
+            if (Weapon_No != 4 || wAttack != 3)
             {
                 return (0);
             }

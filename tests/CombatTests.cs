@@ -45,11 +45,12 @@ public unsafe class CombatTests
         Assert.Equal(5, Module.GetWeaponHits(V(50, 0, 4), 1F));
         Assert.Equal(0, Module.GetWeaponHits(V(50, 0, 7), 1F));
         Assert.Equal(0, Module.GetWeaponHits(V(-50, 0, 0), 1F));
+        Module.wAttack = 0;
+        Assert.Equal(0, Module.GetWeaponHits(V(50, 0, 4), 1F));
         Module.wAttack = 2;
         Module.wCharge = 0.4F;
         Module.Weapon_Start2(V(0, 0, 0), 0F, &energy);
         Assert.Equal(4, Module.wAttack);
-        Module.Laser = default;
     }
 
     [Fact]
