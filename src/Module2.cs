@@ -258,14 +258,53 @@ static internal partial class Module
     }
 
     /// <summary>
-    /// Draws the screen's texture at the top left through the sprite (ID3DXSprite::Draw, slot 9).
+    /// Draws a texture at the top left through the sprite (ID3DXSprite::Draw, slot 9).
     /// </summary>
-    static public unsafe void RenderingTex()
+    static public unsafe void DrawTex(IDirect3DTexture9 *lpTex)
     {
         ID3DXSprite *s = GetSprite();
-        if (lpRenderTex != null && s != null)
+        if (lpTex != null && s != null)
         {
-            ((delegate* unmanaged[Stdcall]<ID3DXSprite *, IDirect3DTexture9 *, tagRECT *, D3DXVECTOR3 *, D3DXVECTOR3 *, uint, int>)((*(void ***)(s))[9]))(s, lpRenderTex, null, null, null, 0xFFFFFFFF);
+            ((delegate* unmanaged[Stdcall]<ID3DXSprite *, IDirect3DTexture9 *, tagRECT *, D3DXVECTOR3 *, D3DXVECTOR3 *, uint, int>)((*(void ***)(s))[9]))(s, lpTex, null, null, null, 0xFFFFFFFF);
+        }
+
+    }
+
+    static public unsafe void RenderingTex()
+    {
+        DrawTex(lpRenderTex);
+    }
+
+    /// <summary>
+    /// The ranking's texture, then one line per entry with its place, name and score, drawn
+    /// through the font (ID3DXFont::DrawTextA, slot 14, unclipped) with the sprite. Nothing until
+    /// RankUpDate has loaded them (RankUp 0).
+    /// </summary>
+    static public unsafe void RankRender()
+    {
+        ID3DXFont *f = GetFont();
+        tagRECT rc;
+        if (RankUp == 0 || f == null)
+        {
+            return;
+        }
+
+        DrawTex(lpRank);
+        fixed (RANKING *r = Rank)
+        {
+            for (int i = 0; i < Rank.Length; i += 1)
+            {
+                byte *e = (byte *)(r) + i * 12;
+                string line = (i + 1) + " " + Encoding.ASCII.GetString(e, 8).Split('\0')[0] + " " + *(int *)(e + 8);
+                *(int *)(&rc) = 200;
+                *(int *)((byte *)(&rc) + 4) = 120 + i * 24;
+                fixed (byte *t = Ansi(line))
+                {
+                    ((delegate* unmanaged[Stdcall]<ID3DXFont *, ID3DXSprite *, sbyte *, int, tagRECT *, uint, uint, int>)((*(void ***)(f))[14]))(f, GetSprite(), (sbyte *)(t), -1, &rc, 0x100, 0xFFFFFFFF);
+                }
+
+            }
+
         }
 
     }
@@ -1153,7 +1192,19 @@ static internal partial class Module
         ((delegate* unmanaged[Stdcall]<IDirect3DDevice9 *, uint, void *, uint, uint, float, uint, int>)(vt[43]))(d, 0, null, 3, 0, 1F, 0);
         ((delegate* unmanaged[Stdcall]<IDirect3DDevice9 *, int>)(vt[41]))(d);
         ((delegate* unmanaged[Stdcall]<ID3DXSprite *, uint, int>)((*(void ***)(s))[8]))(s, 16);
-        if (NowPlaying == 8)
+        if (NowPlaying == 0)
+        {
+            DrawTex(lpTitle);
+        }
+        else if (NowPlaying == 4)
+        {
+            DrawTex(lpScore);
+        }
+        else if (NowPlaying == 5)
+        {
+            RankRender();
+        }
+        else if (NowPlaying == 8)
         {
             LoadRender();
         }

@@ -83,10 +83,18 @@ int D3DXCreateSprite(Obj *dev, Obj **out)
     return 0;
 }
 
+/* Returns the height of one line, as Main asks for 16. */
+static int STDCALL font_draw_text(Obj *o, Obj *spr, const char *s, int n, void *r, unsigned f, unsigned c)
+{
+    say("text %.*s", n < 0 ? (int)strlen(s) : n, s);
+    return 16;
+}
+static void *font_vtbl[15] = { [1] = obj_addref, [2] = obj_release, [14] = font_draw_text };
+
 int D3DXCreateFontA(Obj *dev, int h, unsigned w, unsigned wt, unsigned mip, int it, unsigned cs,
     unsigned op, unsigned q, unsigned pf, const char *face, Obj **out)
 {
-    *out = obj_new(plain_vtbl, face);
+    *out = obj_new(font_vtbl, face);
     return 0;
 }
 

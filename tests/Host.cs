@@ -42,16 +42,19 @@ static unsafe class Host
         return File.ReadAllText(file);
     }
 
-    /// <summary>A device, sprite and sound from the stand-ins, and no fade, keys or state left over.</summary>
+    /// <summary>A sprite, font and sound from the stand-ins, and no fade, keys or state left over.</summary>
     public static void Screen(short state)
     {
         if (Module.lpSprite == null)
         {
             ID3DXSprite *s;
+            ID3DXFont *f;
             IDirectSound8 *ds;
             Module.D3DXCreateSprite(null, &s);
+            Module.D3DXCreateFontA(null, 16, 0, 400, 1, 0, 1, 0, 0, 0, null, &f);
             Module.DirectSoundCreate8(null, &ds, null);
             Module.lpSprite = s;
+            Module.lpFont = f;
             Module.lpDS = ds;
         }
         Keys("");

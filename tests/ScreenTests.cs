@@ -1,5 +1,7 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Xunit;
 
 public unsafe class ScreenTests
@@ -182,6 +184,18 @@ public unsafe class ScreenTests
         Assert.Equal((6000, 5500, 5000), (Ranks.Score(4), Ranks.Score(5), Ranks.Score(6)));
         File.WriteAllBytes("data/rank.dat", new byte[20]);
         Assert.Equal(-1, Module.Data_Load());
+        var table = new MemoryStream();
+        string lines = "draw data/rank.bmp\n";
+        for (int i = 0; i < 10; i++)
+        {
+            table.Write(Encoding.ASCII.GetBytes("P" + i + "\0\0\0\0\0\0"), 0, 8);
+            table.Write(BitConverter.GetBytes(900 - i), 0, 4);
+            lines += "text " + (i + 1) + " P" + i + " " + (900 - i) + "\n";
+        }
+        File.WriteAllBytes("data/rank.dat", table.ToArray());
+        Module.RankRelease();
+        Module.RankUp = 0;
+        Assert.EndsWith(lines, Host.Printed(() => { Module.RankUpDate(); Module.RankRender(); }));
         File.Delete("data/rank.dat");
         Host.Keys("x");
         Module.RankUpDate();
@@ -209,10 +223,11 @@ public unsafe class ScreenTests
     {
         string blank = new string('\n', 60);
         string stage = Run("\n\n\nz\n" + blank);
-        Assert.Matches("texture data/title.bmp\n(frame .*\n)*texture data/load.bmp\n(frame .*\n)*draw data/load.bmp\n", stage);
+        Assert.Matches("texture data/title.bmp\ndraw data/title.bmp\nframe 1\n(.*\n)*texture data/load.bmp\n(frame .*\n)*draw data/load.bmp\n", stage);
         Assert.Matches("draw data/load.bmp\n(.*\n)*mci open data/bgm1.wav.*\nmci play BGM\n", stage);
         Assert.Contains("frame 64\n", stage);
         string rank = Run("\nx\n" + blank + "x\n" + blank);
+        Assert.Matches("texture data/rank.bmp\ndraw data/rank.bmp\ntext 1 --- 10000\n(text .* --- .*\n){8}text 10 --- 1000\nframe", rank);
         Assert.Matches("texture data/rank.bmp\n(.*\n)*texture data/title.bmp\n", rank);
     }
 }
