@@ -290,13 +290,13 @@ static internal partial class Module
         }
 
         DrawTex(lpRank);
+        *(int *)(&rc) = 200;
         fixed (RANKING *r = Rank)
         {
             for (int i = 0; i < Rank.Length; i += 1)
             {
                 byte *e = (byte *)(r) + i * 12;
                 string line = (i + 1) + " " + Encoding.ASCII.GetString(e, 8).Split('\0')[0] + " " + *(int *)(e + 8);
-                *(int *)(&rc) = 200;
                 *(int *)((byte *)(&rc) + 4) = 120 + i * 24;
                 fixed (byte *t = Ansi(line))
                 {
@@ -689,13 +689,13 @@ static internal partial class Module
     static public unsafe short HitLaser(D3DXVECTOR3 vPos, float fSize)
     {
         D3DXVECTOR3 v;
+        if (Weapon_No != 4 || wAttack != 3)
+        {
+            return (0);
+        }
+
         fixed (LASER *l = &Laser)
         {
-            if (Weapon_No != 4 || wAttack != 3)
-            {
-                return (0);
-            }
-
             float r = *(float *)((byte *)(l) + 12) * 0.017453292F;
             tn(&vPos, &v, (D3DXVECTOR3 *)(l));
             float t = *(float *)(&v) * sinf(r) + *(float *)((byte *)(&v) + 8) * cosf(r);
@@ -1192,25 +1192,25 @@ static internal partial class Module
         ((delegate* unmanaged[Stdcall]<IDirect3DDevice9 *, uint, void *, uint, uint, float, uint, int>)(vt[43]))(d, 0, null, 3, 0, 1F, 0);
         ((delegate* unmanaged[Stdcall]<IDirect3DDevice9 *, int>)(vt[41]))(d);
         ((delegate* unmanaged[Stdcall]<ID3DXSprite *, uint, int>)((*(void ***)(s))[8]))(s, 16);
-        if (NowPlaying == 0)
+        switch (NowPlaying)
         {
-            DrawTex(lpTitle);
-        }
-        else if (NowPlaying == 4)
-        {
-            DrawTex(lpScore);
-        }
-        else if (NowPlaying == 5)
-        {
-            RankRender();
-        }
-        else if (NowPlaying == 8)
-        {
-            LoadRender();
-        }
-        else if (NowPlaying == 9 || NowPlaying == 11 || NowPlaying == 12)
-        {
-            RenderingTex();
+            case 0:
+                DrawTex(lpTitle);
+                break;
+            case 4:
+                DrawTex(lpScore);
+                break;
+            case 5:
+                RankRender();
+                break;
+            case 8:
+                LoadRender();
+                break;
+            case 9:
+            case 11:
+            case 12:
+                RenderingTex();
+                break;
         }
 
         ((delegate* unmanaged[Stdcall]<ID3DXSprite *, int>)((*(void ***)(s))[11]))(s);
