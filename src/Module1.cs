@@ -1774,6 +1774,7 @@ static internal partial class Module
     static public unsafe CWaveSoundRead *sh(CWaveSoundRead *a)
         {
             *(int *)(a) = 0;
+            *(int *)((byte *)(a) + 4) = 0;
             return (a);
         }
     
@@ -1793,9 +1794,9 @@ static internal partial class Module
         }
     
     /// <summary>
-    /// Frees any format block from a previous open before reopening, so the same reader can load
-    /// several files in turn. The layout used is format pointer at 0, handle at 4, data chunk at 8
-    /// and RIFF chunk at 28.
+    /// Frees any format block and closes any file from a previous open before reopening, so the
+    /// same reader can load several files in turn. The layout used is format pointer at 0, handle
+    /// at 4, data chunk at 8 and RIFF chunk at 28.
     /// </summary>
     static public unsafe int sj(CWaveSoundRead *a, sbyte *strFilename)
         {
@@ -1805,6 +1806,7 @@ static internal partial class Module
             *(int *)(a) = 0;
             }
             
+            sm(a);
         int hr = WaveOpenFile(strFilename, (HMMIO__ **)((byte *)(a) + 4), (tWAVEFORMATEX **)(a), (_MMCKINFO *)((byte *)(a) + 28));
             if (hr < 0)
             {
@@ -1837,6 +1839,7 @@ static internal partial class Module
     static public unsafe int sm(CWaveSoundRead *a)
         {
             mmioClose(*(HMMIO__ **)((byte *)(a) + 4), 0);
+            *(int *)((byte *)(a) + 4) = 0;
             int ret = 0;
         return ret;
         }
