@@ -2131,7 +2131,8 @@ static internal partial class Module
             if (*(int *)((byte *)(a) + 324) != method)
             {
                 *(int *)((byte *)(a) + 324) = method;
-                tm(a, *(_D3DXFRAME **)(a));
+                if (*(int *)(a) != 0)
+                    tm(a, *(_D3DXFRAME **)(a));
             }
 
             int ret = hr;

@@ -42,11 +42,12 @@ public unsafe class FrameTests
     }
 
     [Fact]
-    public void MeshBuiltOnUsedMemoryHasNoFramesToFree()
+    public void MeshBuiltOnUsedMemoryHasNoFramesToRebuildOrFree()
     {
         CSkinMesh9 *a = (CSkinMesh9 *)Module.@new(432);
         Module.memset(a, 0xCD, 432);
         Module.ta(a);
+        Module.tl(a, 1);
         Module.pp(a, 1);
     }
 
