@@ -2132,7 +2132,9 @@ static internal partial class Module
             {
                 *(int *)((byte *)(a) + 324) = method;
                 if (*(int *)(a) != 0)
+                {
                     tm(a, *(_D3DXFRAME **)(a));
+                }
             }
 
             int ret = hr;
