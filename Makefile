@@ -13,7 +13,7 @@ CC32 ?= gcc -m32
 build:
 	dotnet build src -c Release -o build --nologo -v q
 	$(CC32) -shared -fPIC -O1 -Wall -Wno-unused-parameter -o "build/$(NAME)" stubs/*.c -Wl,--no-as-needed -lm
-	printf '<configuration><dllmap dll="%s"><dllentry dll="%s" name="%s" target="ub"/></dllmap></configuration>\n' \
+	printf '<configuration><dllmap dll="%s"><dllentry dll="%s" name="%s" target="SkinMesh_DrawMeshContainer"/></dllmap></configuration>\n' \
 		"$(NAME)" "$(NAME)" "$(UB)" > build/Game.exe.config
 
 test: build

@@ -76,7 +76,7 @@ static internal partial class Module
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXLoadMeshHierarchyFromXA", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int D3DXLoadMeshHierarchyFromXA(sbyte *p0, uint p1, IDirect3DDevice9 *p2, ID3DXAllocateHierarchy *p3, ID3DXLoadUserData *p4, _D3DXFRAME **p5, ID3DXAnimationController **p6);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXFrameFind", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe _D3DXFRAME *D3DXFrameFind(_D3DXFRAME *p0, sbyte *p1);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="?ua@CSkinMesh9@@QAEJPAU_D3DXMATRIXA16@@PAU_D3DXVECTOR4@@@Z", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int ua(CSkinMesh9 *p0, _D3DXMATRIXA16 *p1, D3DXVECTOR4 *p2);
-    [DllImport("ザ・ねずみ無双.dll", EntryPoint="?ub@CSkinMesh9@@QAEXPAU_D3DXMESHCONTAINER@@PAU_D3DXFRAME@@@Z", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe void ub(CSkinMesh9 *p0, _D3DXMESHCONTAINER *p1, _D3DXFRAME *p2);
+    [DllImport("ザ・ねずみ無双.dll", EntryPoint="?ub@CSkinMesh9@@QAEXPAU_D3DXMESHCONTAINER@@PAU_D3DXFRAME@@@Z", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe void SkinMesh_DrawMeshContainer(CSkinMesh9 *p0, _D3DXMESHCONTAINER *p1, _D3DXFRAME *p2);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXCreateTextureFromFileExA", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int D3DXCreateTextureFromFileExA(IDirect3DDevice9 *p0, sbyte *p1, uint p2, uint p3, uint p4, uint p5, int p6, int p7, uint p8, uint p9, uint p10, _D3DXIMAGE_INFO *p11, tagPALETTEENTRY *p12, IDirect3DTexture9 **p13);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXCreateTextureFromFileA", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int D3DXCreateTextureFromFileA(IDirect3DDevice9 *p0, sbyte *p1, IDirect3DTexture9 **p2);
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="D3DXIntersect", CallingConvention=CallingConvention.Cdecl)] public static extern unsafe int D3DXIntersect(ID3DXBaseMesh *p0, D3DXVECTOR3 *p1, D3DXVECTOR3 *p2, int *p3, uint *p4, float *p5, float *p6, float *p7, ID3DXBuffer **p8, uint *p9);
@@ -112,20 +112,20 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe D3DXMATRIX *pj(D3DXMATRIX *a)
+    static public unsafe D3DXMATRIX *Matrix_Construct(D3DXMATRIX *a)
     {
         D3DXMATRIX *x = a;
     
         return (x);
     }
     
-    static public unsafe D3DXFLOAT16 *pk(D3DXFLOAT16 *a, D3DXFLOAT16 *__unnamed000)
+    static public unsafe D3DXFLOAT16 *Float16_Assign(D3DXFLOAT16 *a, D3DXFLOAT16 *__unnamed000)
     {
         *(ushort *)(a) = *(ushort *)(__unnamed000);
         return (a);
     }
     
-    static public unsafe D3DXVECTOR3 *pl(D3DXVECTOR3 *a, float x, float y, float z)
+    static public unsafe D3DXVECTOR3 *Vector3_Construct(D3DXVECTOR3 *a, float x, float y, float z)
     {
         *((float *)(a)) = x;
         *((float *)((byte *)(a) + 4)) = y;
@@ -134,7 +134,7 @@ static internal partial class Module
         return (a);
     }
     
-    static public unsafe D3DXVECTOR3 *pm(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_AddAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
     {
         *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
         *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
@@ -144,7 +144,7 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe D3DXVECTOR4 *pn(D3DXVECTOR4 *a, float x, float y, float z, float w)
+    static public unsafe D3DXVECTOR4 *Vector4_Construct(D3DXVECTOR4 *a, float x, float y, float z, float w)
     {
         *((float *)(a)) = x;
         *((float *)((byte *)(a) + 4)) = y;
@@ -269,9 +269,9 @@ static internal partial class Module
     /// The destructor runs always; the memory is freed only when bit 0 of the flags is set, so
     /// objects that were not allocated on the heap can still be destroyed.
     /// </summary>
-    static public unsafe void *pp(CSkinMesh9 *a, uint b)
+    static public unsafe void *SkinMesh_Delete(CSkinMesh9 *a, uint b)
     {
-        tb(a);
+        SkinMesh_Destruct(a);
         if (((int)(b) & 1) != 0)
         {
             delete((void *)(a));
@@ -370,9 +370,9 @@ static internal partial class Module
             
         }
     
-    static public unsafe _OBJS *pq(_OBJS *a)
+    static public unsafe _OBJS *Objs_Construct(_OBJS *a)
     {
-        pj((D3DXMATRIX *)(a));
+        Matrix_Construct((D3DXMATRIX *)(a));
     
         return (a);
     }
@@ -448,21 +448,21 @@ static internal partial class Module
     return ret;
     }
     
-    static public unsafe D3DXVECTOR3 *pl(D3DXVECTOR3 *a)
+    static public unsafe D3DXVECTOR3 *Vector3_Construct(D3DXVECTOR3 *a)
     {
         D3DXVECTOR3 *x = a;
     
         return (x);
     }
     
-    static public unsafe _D3DXMATRIXA16 *pr(_D3DXMATRIXA16 *a)
+    static public unsafe _D3DXMATRIXA16 *MatrixA16_Construct(_D3DXMATRIXA16 *a)
     {
-        pj((D3DXMATRIX *)(a));
+        Matrix_Construct((D3DXMATRIX *)(a));
     
         return (a);
     }
     
-    static public unsafe D3DXMATRIX *ps(D3DXMATRIX *a, D3DXMATRIX *__unnamed000)
+    static public unsafe D3DXMATRIX *Matrix_MulAssign(D3DXMATRIX *a, D3DXMATRIX *__unnamed000)
         {
             D3DXMatrixMultiply(a, a, __unnamed000);
             
@@ -493,43 +493,43 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe _OMC *pu(_OMC *a)
+    static public unsafe _OMC *Omc_Construct(_OMC *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        pj((D3DXMATRIX *)((byte *)(a) + 12));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Matrix_Construct((D3DXMATRIX *)((byte *)(a) + 12));
     
         return (a);
     }
     
-    static public unsafe _JIKI *pz(_JIKI *a)
+    static public unsafe _JIKI *Jiki_Construct(_JIKI *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        pl((D3DXVECTOR3 *)((byte *)(a) + 12));
-        pj((D3DXMATRIX *)((byte *)(a) + 24));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 12));
+        Matrix_Construct((D3DXMATRIX *)((byte *)(a) + 24));
     
         return (a);
     }
     
-    static public unsafe _Enemy *qb(_Enemy *a)
+    static public unsafe _Enemy *Enemy_Construct(_Enemy *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        pj((D3DXMATRIX *)((byte *)(a) + 12));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Matrix_Construct((D3DXMATRIX *)((byte *)(a) + 12));
     
         return (a);
     }
     
-    static public unsafe _BOSS *qd(_BOSS *a)
+    static public unsafe _BOSS *Boss_Construct(_BOSS *a)
     {
-        qb((_Enemy *)(a));
-        pl((D3DXVECTOR3 *)((byte *)(a) + 124));
+        Enemy_Construct((_Enemy *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 124));
     
         return (a);
     }
     
-    static public unsafe _BOSS2 *qf(_BOSS2 *a)
+    static public unsafe _BOSS2 *Boss2_Construct(_BOSS2 *a)
     {
-        qb((_Enemy *)(a));
-        pl((D3DXVECTOR3 *)((byte *)(a) + 116));
+        Enemy_Construct((_Enemy *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 116));
     
         return (a);
     }
@@ -570,14 +570,14 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe D3DXVECTOR2 *qg(D3DXVECTOR2 *a)
+    static public unsafe D3DXVECTOR2 *Vector2_Construct(D3DXVECTOR2 *a)
     {
         D3DXVECTOR2 *x = a;
     
         return (x);
     }
     
-    static public unsafe D3DXVECTOR2 *qg(D3DXVECTOR2 *a, float x, float y)
+    static public unsafe D3DXVECTOR2 *Vector2_Construct(D3DXVECTOR2 *a, float x, float y)
     {
         *((float *)(a)) = x;
         *((float *)((byte *)(a) + 4)) = y;
@@ -717,10 +717,10 @@ static internal partial class Module
             
         }
     
-    static public unsafe _TLVERTEX *qh(_TLVERTEX *a)
+    static public unsafe _TLVERTEX *TLVertex_Construct(_TLVERTEX *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        qg((D3DXVECTOR2 *)((byte *)(a) + 16));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Vector2_Construct((D3DXVECTOR2 *)((byte *)(a) + 16));
     
         return (a);
     }
@@ -807,9 +807,9 @@ static internal partial class Module
             *fRot = z * 5F;
         }
     
-    static public unsafe D3DXVECTOR3 *qi(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Add(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
         {
-            pl(b, *(float *)(a) + *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) + *(float *)((byte *)(__unnamed000) + 8));
+            Vector3_Construct(b, *(float *)(a) + *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) + *(float *)((byte *)(__unnamed000) + 8));
             
         D3DXVECTOR3 *x = b;
             return (x);
@@ -841,10 +841,10 @@ static internal partial class Module
         }
         }
     
-    static public unsafe CANON *qn(CANON *a)
+    static public unsafe CANON *Canon_Construct(CANON *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        pj((D3DXMATRIX *)((byte *)(a) + 12));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Matrix_Construct((D3DXMATRIX *)((byte *)(a) + 12));
     
         return (a);
     }
@@ -855,14 +855,14 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe D3DXQUATERNION *qp(D3DXQUATERNION *a)
+    static public unsafe D3DXQUATERNION *Quaternion_Construct(D3DXQUATERNION *a)
     {
         D3DXQUATERNION *x = a;
     
         return (x);
     }
     
-    static public unsafe D3DXQUATERNION *qp(D3DXQUATERNION *a, float x, float y, float z, float w)
+    static public unsafe D3DXQUATERNION *Quaternion_Construct(D3DXQUATERNION *a, float x, float y, float z, float w)
     {
         *((float *)(a)) = x;
         *((float *)((byte *)(a) + 4)) = y;
@@ -1272,17 +1272,17 @@ static internal partial class Module
             
         }
     
-    static public unsafe EXATHOLD *qt(EXATHOLD *a)
+    static public unsafe EXATHOLD *Exathold_Construct(EXATHOLD *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
         
         EXATHOLD *x = a;
         return (x);
     }
     
-    static public unsafe D3DXVECTOR3 *qu(D3DXVECTOR3 *a, D3DXVECTOR3 *b, float __unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Scale(D3DXVECTOR3 *a, D3DXVECTOR3 *b, float __unnamed000)
         {
-            pl(b, *(float *)(a) * __unnamed000, *(float *)((byte *)(a) + 4) * __unnamed000, *(float *)((byte *)(a) + 8) * __unnamed000);
+            Vector3_Construct(b, *(float *)(a) * __unnamed000, *(float *)((byte *)(a) + 4) * __unnamed000, *(float *)((byte *)(a) + 8) * __unnamed000);
             
         D3DXVECTOR3 *x = b;
             return (x);
@@ -1306,9 +1306,9 @@ static internal partial class Module
         return (lpBuf);
         }
     
-    static public unsafe HOLE *qw(HOLE *a)
+    static public unsafe HOLE *Hole_Construct(HOLE *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
         
         HOLE *x = a;
         return (x);
@@ -1320,15 +1320,15 @@ static internal partial class Module
     return ret;
     }
     
-    static public unsafe CLASH *qy(CLASH *a)
+    static public unsafe CLASH *Clash_Construct(CLASH *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
         
         CLASH *x = a;
         return (x);
     }
     
-    static public unsafe D3DXCOLOR *rb(D3DXCOLOR *a)
+    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a)
     {
         D3DXCOLOR *x = a;
     
@@ -1340,7 +1340,7 @@ static internal partial class Module
     /// 0x80FF0000 gives r=1, g=0, b=0 and a of about 0.502. Alpha is the top byte but is written to
     /// the fourth float.
     /// </summary>
-    static public unsafe D3DXCOLOR *rb(D3DXCOLOR *a, uint argb)
+    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a, uint argb)
     {
         float flag = 0.003921569F;
         *(float *)(a) = flag * (byte)(argb >> 16);
@@ -1356,7 +1356,7 @@ static internal partial class Module
     /// +0.5. Example: 0.5 becomes 128, -0.2 becomes 0 and 1.3 becomes 255. The fourth float goes to
     /// the top byte.
     /// </summary>
-    static public unsafe uint rc(D3DXCOLOR *a)
+    static public unsafe uint Color_ToArgb(D3DXCOLOR *a)
     {
         uint argb = 0;
         uint a4 = 0;
@@ -1485,15 +1485,15 @@ static internal partial class Module
         return ret;
     }
     
-    static public unsafe LASER *ri(LASER *a)
+    static public unsafe LASER *Laser_Construct(LASER *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
         
         LASER *x = a;
         return (x);
     }
     
-    static public unsafe D3DXCOLOR *rb(D3DXCOLOR *a, _D3DCOLORVALUE *__unnamed000)
+    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a, _D3DCOLORVALUE *__unnamed000)
     {
         *(float *)(a) = *(float *)(__unnamed000);
         *(float *)((byte *)(a) + 4) = *(float *)((byte *)(__unnamed000) + 4);
@@ -1503,7 +1503,7 @@ static internal partial class Module
         return (a);
     }
     
-    static public unsafe _D3DCOLORVALUE *rj(D3DXCOLOR *a)
+    static public unsafe _D3DCOLORVALUE *Color_ToColorValue(D3DXCOLOR *a)
     {
         D3DXCOLOR *b = a;
         return ((_D3DCOLORVALUE *)(b));
@@ -1514,7 +1514,7 @@ static internal partial class Module
         sDammed = Dam;
     }
     
-    static public unsafe D3DXVECTOR2 *rm(D3DXVECTOR2 *a, D3DXVECTOR2 *__unnamed000)
+    static public unsafe D3DXVECTOR2 *Vector2_AddAssign(D3DXVECTOR2 *a, D3DXVECTOR2 *__unnamed000)
         {
             *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
             *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
@@ -1523,11 +1523,11 @@ static internal partial class Module
             return (x);
         }
     
-    static public unsafe POW *rq(POW *a)
+    static public unsafe POW *Pow_Construct(POW *a)
     {
-        qg((D3DXVECTOR2 *)(a));
-        qg((D3DXVECTOR2 *)((byte *)(a) + 16));
-        qg((D3DXVECTOR2 *)((byte *)(a) + 24));
+        Vector2_Construct((D3DXVECTOR2 *)(a));
+        Vector2_Construct((D3DXVECTOR2 *)((byte *)(a) + 16));
+        Vector2_Construct((D3DXVECTOR2 *)((byte *)(a) + 24));
         
         POW *x = a;
         return (x);
@@ -1578,16 +1578,16 @@ static internal partial class Module
             return (x);
         }
     
-    static public unsafe RING *rs(RING *a)
+    static public unsafe RING *Ring_Construct(RING *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
     
         return (a);
     }
     
-    static public unsafe CSMOKE *rw(CSMOKE *a)
+    static public unsafe CSMOKE *CSmoke_Construct(CSMOKE *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
     
         return (a);
     }
@@ -1598,16 +1598,16 @@ static internal partial class Module
         CSmoke_Move();
     }
     
-    static public unsafe MAPOBJ *sb(MAPOBJ *a)
+    static public unsafe MAPOBJ *MapObj_Construct(MAPOBJ *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
     
         return (a);
     }
     
-    static public unsafe MAPCHIP *sg(MAPCHIP *a)
+    static public unsafe MAPCHIP *MapChip_Construct(MAPCHIP *a)
     {
-        pl((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
     
         return (a);
     }
@@ -1771,7 +1771,7 @@ static internal partial class Module
             return (0);
         }
     
-    static public unsafe CWaveSoundRead *sh(CWaveSoundRead *a)
+    static public unsafe CWaveSoundRead *WaveSoundRead_Construct(CWaveSoundRead *a)
         {
             *(int *)(a) = 0;
             *(int *)((byte *)(a) + 4) = 0;
@@ -1782,9 +1782,9 @@ static internal partial class Module
     /// Closes the file first, then frees the format block and clears the pointer, so calling this
     /// twice does not free the block twice.
     /// </summary>
-    static public unsafe void si(CWaveSoundRead *a)
+    static public unsafe void WaveSoundRead_Destruct(CWaveSoundRead *a)
         {
-            sm(a);
+            WaveSoundRead_Close(a);
             if (*(int *)(a) != 0)
             {
                 delete(*(void **)(a));
@@ -1798,7 +1798,7 @@ static internal partial class Module
     /// same reader can load several files in turn. The layout used is format pointer at 0, handle
     /// at 4, data chunk at 8 and RIFF chunk at 28.
     /// </summary>
-    static public unsafe int sj(CWaveSoundRead *a, sbyte *strFilename)
+    static public unsafe int WaveSoundRead_Open(CWaveSoundRead *a, sbyte *strFilename)
         {
             if (*(int *)(a) != 0)
             {
@@ -1806,7 +1806,7 @@ static internal partial class Module
             *(int *)(a) = 0;
             }
             
-            sm(a);
+            WaveSoundRead_Close(a);
         int hr = WaveOpenFile(strFilename, (HMMIO__ **)((byte *)(a) + 4), (tWAVEFORMATEX **)(a), (_MMCKINFO *)((byte *)(a) + 28));
             if (hr < 0)
             {
@@ -1815,7 +1815,7 @@ static internal partial class Module
             
             // The reader's position is moved to the start of the sample data only after the header
             // has parsed.
-            hr = sk(a);
+            hr = WaveSoundRead_Reset(a);
             if (hr < 0)
             {
                 return (hr);
@@ -1824,19 +1824,19 @@ static internal partial class Module
             return (hr);
         }
     
-    static public unsafe int sk(CWaveSoundRead *a)
+    static public unsafe int WaveSoundRead_Reset(CWaveSoundRead *a)
     {
         int ret = WaveStartDataRead((HMMIO__ **)((byte *)(a) + 4), (_MMCKINFO *)((byte *)(a) + 8), (_MMCKINFO *)((byte *)(a) + 28));
     return ret;
     }
     
-    static public unsafe int sl(CWaveSoundRead *a, uint nSizeToRead, byte *pbData, uint *pnSizeRead)
+    static public unsafe int WaveSoundRead_Read(CWaveSoundRead *a, uint nSizeToRead, byte *pbData, uint *pnSizeRead)
     {
         int ret = WaveReadFile(*(HMMIO__ **)((byte *)(a) + 4), nSizeToRead, pbData, (_MMCKINFO *)((byte *)(a) + 8), pnSizeRead);
     return ret;
     }
     
-    static public unsafe int sm(CWaveSoundRead *a)
+    static public unsafe int WaveSoundRead_Close(CWaveSoundRead *a)
         {
             mmioClose(*(HMMIO__ **)((byte *)(a) + 4), 0);
             *(int *)((byte *)(a) + 4) = 0;
@@ -1844,7 +1844,7 @@ static internal partial class Module
         return ret;
         }
     
-    static public unsafe float *sn(D3DXMATRIX *a)
+    static public unsafe float *Matrix_ToFloats(D3DXMATRIX *a)
     {
         D3DXMATRIX *b = a;
         return ((float *)(b));
@@ -1856,7 +1856,7 @@ static internal partial class Module
     /// that byte always exists. Example: mem at ...0x1004 gives ofs 12 and a returned address of
     /// ...0x1010. On a failed allocation null is returned unchanged.
     /// </summary>
-    static public unsafe void *so(uint __unnamed000)
+    static public unsafe void *AlignedNew(uint __unnamed000)
         {
         byte *mem = (byte *)(@new(__unnamed000 + 16));
         if (mem != null)
@@ -1873,10 +1873,11 @@ static internal partial class Module
         }
     
     /// <summary>
-    /// Only frees pointers returned by so: it reads the shift byte just before the pointer to find
-    /// the real block start, so passing any other pointer frees the wrong address. Null is ignored.
+    /// Only frees pointers returned by AlignedNew: it reads the shift byte just before the pointer to
+    /// find the real block start, so passing any other pointer frees the wrong address. Null is
+    /// ignored.
     /// </summary>
-    static public unsafe void sp(void *__unnamed000)
+    static public unsafe void AlignedDelete(void *__unnamed000)
     {
         if (__unnamed000 != null)
             {
@@ -1889,7 +1890,7 @@ static internal partial class Module
     /// <summary>
     /// Copies all 16 floats (64 bytes) of the matrix.
     /// </summary>
-    static public unsafe _D3DXMATRIXA16 *sq(_D3DXMATRIXA16 *a, D3DXMATRIX *__unnamed000)
+    static public unsafe _D3DXMATRIXA16 *MatrixA16_Assign(_D3DXMATRIXA16 *a, D3DXMATRIX *__unnamed000)
         {
             memcpy((void*)(a), (void*)(__unnamed000), 64);
             
@@ -1897,7 +1898,7 @@ static internal partial class Module
             return (x);
         }
     
-    static public unsafe D3DXCOLOR *rb(D3DXCOLOR *d, float r, float g, float b, float a)
+    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *d, float r, float g, float b, float a)
     {
         *(float *)(d) = r;
         *(float *)((byte *)(d) + 4) = g;
@@ -1907,7 +1908,7 @@ static internal partial class Module
         return (d);
     }
     
-    static public unsafe D3DXCOLOR *sr(D3DXCOLOR *a, D3DXCOLOR *__unnamed000)
+    static public unsafe D3DXCOLOR *Color_AddAssign(D3DXCOLOR *a, D3DXCOLOR *__unnamed000)
         {
             *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
             *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
@@ -1929,7 +1930,7 @@ static internal partial class Module
         return (x);
     }
     
-    static public unsafe ID3DXAllocateHierarchy *st(ID3DXAllocateHierarchy *a)
+    static public unsafe ID3DXAllocateHierarchy *AllocateHierarchy_Construct(ID3DXAllocateHierarchy *a)
     {
         ID3DXAllocateHierarchy *x = a;
     
@@ -1962,17 +1963,17 @@ static internal partial class Module
             return (0);
         }
     
-    static public unsafe D3DXFRAME_DERIVED *sv(D3DXFRAME_DERIVED *a)
+    static public unsafe D3DXFRAME_DERIVED *FrameDerived_Construct(D3DXFRAME_DERIVED *a)
     {
-        sw((_D3DXFRAME *)(a));
-        pr((_D3DXMATRIXA16 *)((byte *)(a) + 80));
+        Frame_Construct((_D3DXFRAME *)(a));
+        MatrixA16_Construct((_D3DXMATRIXA16 *)((byte *)(a) + 80));
     
         return (a);
     }
     
-    static public unsafe _D3DXFRAME *sw(_D3DXFRAME *a)
+    static public unsafe _D3DXFRAME *Frame_Construct(_D3DXFRAME *a)
     {
-        pj((D3DXMATRIX *)((byte *)(a) + 4));
+        Matrix_Construct((D3DXMATRIX *)((byte *)(a) + 4));
     
         return (a);
     }
@@ -1981,7 +1982,7 @@ static internal partial class Module
     /// Frees the frame's name (first field) and then the frame itself. The frame is read before its
     /// own null check, so a null frame is not allowed here.
     /// </summary>
-    static public unsafe int sy(CAllocateHierarchy *a, _D3DXFRAME *pFrameToFree)
+    static public unsafe int DestroyFrame(CAllocateHierarchy *a, _D3DXFRAME *pFrameToFree)
         {
             if (*(int *)(pFrameToFree) != 0)
             {
@@ -2001,12 +2002,12 @@ static internal partial class Module
     
     /// <summary>
     /// Clears the root frame pointer and the other handle fields, and sets the skinning method at
-    /// +324 to 0. Because tl only rebuilds on a change, the first non-zero method always triggers a
-    /// rebuild.
+    /// +324 to 0. Because SkinMesh_SetSkinningMethod only rebuilds on a change, the first non-zero
+    /// method always triggers a rebuild.
     /// </summary>
-    static public unsafe CSkinMesh9 *ta(CSkinMesh9 *a)
+    static public unsafe CSkinMesh9 *SkinMesh_Construct(CSkinMesh9 *a)
     {
-        pr((_D3DXMATRIXA16 *)((byte *)(a) + 368));
+        MatrixA16_Construct((_D3DXMATRIXA16 *)((byte *)(a) + 368));
         *(int *)(a) = 0;
         *(int *)((byte *)(a) + 352) = 0;
         *(int *)((byte *)(a) + 324) = 0;
@@ -2020,9 +2021,9 @@ static internal partial class Module
         return (a);
     }
     
-    static public unsafe void tb(CSkinMesh9 *a)
+    static public unsafe void SkinMesh_Destruct(CSkinMesh9 *a)
         {
-            tc(a);
+            SkinMesh_Free(a);
         }
     
     /// <summary>
@@ -2030,13 +2031,13 @@ static internal partial class Module
     /// children at +76. It stops at the first failing HRESULT, so frames later in the walk are
     /// skipped on error.
     /// </summary>
-    static public unsafe int tg(CSkinMesh9 *a, _D3DXFRAME *pFrame)
+    static public unsafe int SkinMesh_SetupBones(CSkinMesh9 *a, _D3DXFRAME *pFrame)
         {
             int hr = 0;
             
             if (*(int *)((byte *)(pFrame) + 68) != 0)
             {
-                hr = tf(a, *(_D3DXMESHCONTAINER **)((byte *)(pFrame) + 68));
+                hr = SkinMesh_SetupContainerBones(a, *(_D3DXMESHCONTAINER **)((byte *)(pFrame) + 68));
                 if (hr < 0)
                 {
                     return (hr);
@@ -2046,7 +2047,7 @@ static internal partial class Module
             
             if (*(int *)((byte *)(pFrame) + 72) != 0)
             {
-                hr = tg(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
+                hr = SkinMesh_SetupBones(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
                 if (hr < 0)
                 {
                     return (hr);
@@ -2056,7 +2057,7 @@ static internal partial class Module
             
             if (*(int *)((byte *)(pFrame) + 76) != 0)
             {
-                hr = tg(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
+                hr = SkinMesh_SetupBones(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
                 if (hr < 0)
                 {
                     return (hr);
@@ -2068,24 +2069,24 @@ static internal partial class Module
         }
     
     /// <summary>
-    /// Calls ub for each mesh container linked at this frame, then repeats for siblings and
-    /// children.
+    /// Calls SkinMesh_DrawMeshContainer for each mesh container linked at this frame, then repeats
+    /// for siblings and children.
     /// </summary>
-    static public unsafe void th(CSkinMesh9 *a, _D3DXFRAME *pFrame)
+    static public unsafe void SkinMesh_DrawFrame(CSkinMesh9 *a, _D3DXFRAME *pFrame)
         {
             for (_D3DXMESHCONTAINER *Container = *(_D3DXMESHCONTAINER **)((byte *)(pFrame) + 68); Container != null; Container = *(_D3DXMESHCONTAINER **)((byte *)(Container) + 32))
             {
-                ub(a, Container, pFrame);
+                SkinMesh_DrawMeshContainer(a, Container, pFrame);
             }
             
             if (*(int *)((byte *)(pFrame) + 72) != 0)
             {
-                th(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
+                SkinMesh_DrawFrame(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
             }
             
             if (*(int *)((byte *)(pFrame) + 76) != 0)
             {
-                th(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
+                SkinMesh_DrawFrame(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
             }
             
         }
@@ -2095,7 +2096,7 @@ static internal partial class Module
     /// combined one. Siblings get the same parent matrix and children get this frame's result, so
     /// the order of the multiply decides whether parent or local transform is applied first.
     /// </summary>
-    static public unsafe void ti(CSkinMesh9 *a, _D3DXFRAME *pFrameBase, D3DXMATRIX *pParentMatrix)
+    static public unsafe void SkinMesh_UpdateFrameMatrices(CSkinMesh9 *a, _D3DXFRAME *pFrameBase, D3DXMATRIX *pParentMatrix)
         {
             D3DXFRAME_DERIVED *pFrame = (D3DXFRAME_DERIVED *)(pFrameBase);
             if (pParentMatrix != null)
@@ -2106,17 +2107,17 @@ static internal partial class Module
             {
                 // With no parent the root's combined matrix is just a 64-byte copy of its local
                 // matrix.
-                sq((_D3DXMATRIXA16 *)((byte *)(pFrame) + 80), (D3DXMATRIX *)((byte *)(pFrame) + 4));
+                MatrixA16_Assign((_D3DXMATRIXA16 *)((byte *)(pFrame) + 80), (D3DXMATRIX *)((byte *)(pFrame) + 4));
             }
             
             if (*(int *)((byte *)(pFrame) + 72) != 0)
             {
-                ti(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72), pParentMatrix);
+                SkinMesh_UpdateFrameMatrices(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72), pParentMatrix);
             }
             
             if (*(int *)((byte *)(pFrame) + 76) != 0)
             {
-                ti(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76), (D3DXMATRIX *)((byte *)(pFrame) + 80));
+                SkinMesh_UpdateFrameMatrices(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76), (D3DXMATRIX *)((byte *)(pFrame) + 80));
             }
             
         }
@@ -2125,7 +2126,7 @@ static internal partial class Module
     /// Rebuilds every mesh container only when the skinning method stored at +324 really changes,
     /// so setting the same method again costs nothing.
     /// </summary>
-    static public unsafe int tl(CSkinMesh9 *a, int method)
+    static public unsafe int SkinMesh_SetSkinningMethod(CSkinMesh9 *a, int method)
         {
             int hr = 0;
             if (*(int *)((byte *)(a) + 324) != method)
@@ -2133,7 +2134,7 @@ static internal partial class Module
                 *(int *)((byte *)(a) + 324) = method;
                 if (*(int *)(a) != 0)
                 {
-                    tm(a, *(_D3DXFRAME **)(a));
+                    SkinMesh_UpdateSkinningMethod(a, *(_D3DXFRAME **)(a));
                 }
             }
 
@@ -2145,22 +2146,22 @@ static internal partial class Module
     /// Visits every mesh container in the chain at each frame (via the next pointer at +32) before
     /// going on to siblings and children.
     /// </summary>
-    static public unsafe void tm(CSkinMesh9 *a, _D3DXFRAME *pFrameBase)
+    static public unsafe void SkinMesh_UpdateSkinningMethod(CSkinMesh9 *a, _D3DXFRAME *pFrameBase)
         {
             D3DXFRAME_DERIVED *pFrame = (D3DXFRAME_DERIVED *)(pFrameBase);
             for (D3DXMESHCONTAINER_DERIVED *pContainer = *(D3DXMESHCONTAINER_DERIVED **)((byte *)(pFrame) + 68); pContainer != null; pContainer = *(D3DXMESHCONTAINER_DERIVED **)((byte *)(pContainer) + 32))
             {
-                te(a, pContainer);
+                SkinMesh_GenerateSkinnedMesh(a, pContainer);
             }
             
             if (*(int *)((byte *)(pFrame) + 72) != 0)
             {
-                tm(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
+                SkinMesh_UpdateSkinningMethod(a, *(_D3DXFRAME **)((byte *)(pFrame) + 72));
             }
             
             if (*(int *)((byte *)(pFrame) + 76) != 0)
             {
-                tm(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
+                SkinMesh_UpdateSkinningMethod(a, *(_D3DXFRAME **)((byte *)(pFrame) + 76));
             }
             
         }
@@ -2214,19 +2215,19 @@ static internal partial class Module
             return (ret);
         }
     
-    static public unsafe D3DXVECTOR3 *tn(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Sub(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
         {
-            pl(b, *(float *)(a) - *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) - *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) - *(float *)((byte *)(__unnamed000) + 8));
+            Vector3_Construct(b, *(float *)(a) - *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) - *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) - *(float *)((byte *)(__unnamed000) + 8));
             
         D3DXVECTOR3 *x = b;
             return (x);
         }
     
-    static public unsafe DENCHI *tp(DENCHI *a)
+    static public unsafe DENCHI *Denchi_Construct(DENCHI *a)
     {
-        pl((D3DXVECTOR3 *)(a));
-        pl((D3DXVECTOR3 *)((byte *)(a) + 12));
-        pq((_OBJS *)((byte *)(a) + 24));
+        Vector3_Construct((D3DXVECTOR3 *)(a));
+        Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 12));
+        Objs_Construct((_OBJS *)((byte *)(a) + 24));
         DENCHI *x = a;
         return (x);
     }
@@ -2369,16 +2370,16 @@ static internal partial class Module
             
         }
 
-    static public unsafe NEEDLE *tr(NEEDLE *a)
+    static public unsafe NEEDLE *Needle_Construct(NEEDLE *a)
         {
-            pl((D3DXVECTOR3 *)(a));
-            pl((D3DXVECTOR3 *)((byte *)(a) + 12));
+            Vector3_Construct((D3DXVECTOR3 *)(a));
+            Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 12));
             
         NEEDLE *x = a;
             return (x);
         }
     
-    static public unsafe D3DXVECTOR3 *ts(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_SubAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
         {
             *(float *)(a) = *(float *)(a) - *(float *)(__unnamed000);
             *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) - *(float *)((byte *)(__unnamed000) + 4);
@@ -2388,15 +2389,15 @@ static internal partial class Module
             return (x);
         }
     
-    static public unsafe D3DXVECTOR3 *tt(D3DXVECTOR3 *a, float f, D3DXVECTOR3 *v)
+    static public unsafe D3DXVECTOR3 *Vector3_Scale(D3DXVECTOR3 *a, float f, D3DXVECTOR3 *v)
         {
-            pl(a, f * *(float *)(v), f * *(float *)((byte *)(v) + 4), f * *(float *)((byte *)(v) + 8));
+            Vector3_Construct(a, f * *(float *)(v), f * *(float *)((byte *)(v) + 4), f * *(float *)((byte *)(v) + 8));
             
         D3DXVECTOR3 *x = a;
             return (x);
         }
     
-    static public unsafe float *tu(D3DXVECTOR3 *a)
+    static public unsafe float *Vector3_ToFloats(D3DXVECTOR3 *a)
     {
         D3DXVECTOR3 *b = a;
         return ((float *)(b));

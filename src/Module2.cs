@@ -538,10 +538,10 @@ static internal partial class Module
         CWaveSoundRead r;
         IDirectSoundBuffer *lpBuf = null;
         byte *desc = stackalloc byte[36];
-        sh(&r);
+        WaveSoundRead_Construct(&r);
         fixed (byte *f = Ansi(fname))
         {
-            if (lpDS != null && sj(&r, (sbyte *)(f)) >= 0)
+            if (lpDS != null && WaveSoundRead_Open(&r, (sbyte *)(f)) >= 0)
             {
                 uint size = *(uint *)((byte *)(&r) + 12);
                 *(uint *)(desc) = 36;
@@ -556,7 +556,7 @@ static internal partial class Module
                     uint read;
                     vt = *(void ***)(lpBuf);
                     ((delegate* unmanaged[Stdcall]<IDirectSoundBuffer *, uint, uint, byte **, uint *, void *, void *, uint, int>)(vt[11]))(lpBuf, 0, size, &p1, &n1, null, null, 0);
-                    sl(&r, n1, p1, &read);
+                    WaveSoundRead_Read(&r, n1, p1, &read);
                     ((delegate* unmanaged[Stdcall]<IDirectSoundBuffer *, byte *, uint, void *, uint, int>)(vt[19]))(lpBuf, p1, n1, null, 0);
                 }
 
@@ -564,7 +564,7 @@ static internal partial class Module
 
         }
 
-        si(&r);
+        WaveSoundRead_Destruct(&r);
         return (lpBuf);
     }
 
@@ -697,7 +697,7 @@ static internal partial class Module
         fixed (LASER *l = &Laser)
         {
             float r = *(float *)((byte *)(l) + 12) * 0.017453292F;
-            tn(&vPos, &v, (D3DXVECTOR3 *)(l));
+            Vector3_Sub(&vPos, &v, (D3DXVECTOR3 *)(l));
             float t = *(float *)(&v) * sinf(r) + *(float *)((byte *)(&v) + 8) * cosf(r);
             float side = *(float *)(&v) * cosf(r) - *(float *)((byte *)(&v) + 8) * sinf(r);
             float up = *(float *)((byte *)(&v) + 4);
@@ -723,7 +723,7 @@ static internal partial class Module
             for (int i = 0; i < Kunai.Length; i += 1)
             {
                 byte *n = (byte *)(k + i);
-                tn(&vPos, &v, (D3DXVECTOR3 *)(n));
+                Vector3_Sub(&vPos, &v, (D3DXVECTOR3 *)(n));
                 if (*(short *)(n + 24) != 0 && sqrtf(v.x * v.x + v.y * v.y + v.z * v.z) <= fSize)
                 {
                     *(short *)(n + 24) = 0;
@@ -786,7 +786,7 @@ static internal partial class Module
                 byte *p = (byte *)(c + i);
                 if (*(short *)(p + 26) != 0)
                 {
-                    pm((D3DXVECTOR3 *)(p), (D3DXVECTOR3 *)(p + 12));
+                    Vector3_AddAssign((D3DXVECTOR3 *)(p), (D3DXVECTOR3 *)(p + 12));
                     *(short *)(p + 24) -= 5;
                     if (*(short *)(p + 24) <= 0)
                     {
@@ -905,13 +905,13 @@ static internal partial class Module
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
     public unsafe delegate int DestroyFn(CAllocateHierarchy *a, void *p);
-    static public unsafe DestroyFn DestroyFrameFn = (a, p) => sy(a, (_D3DXFRAME *)(p));
+    static public unsafe DestroyFn DestroyFrameFn = (a, p) => DestroyFrame(a, (_D3DXFRAME *)(p));
     static public unsafe DestroyFn DestroyMeshContainerFn = (a, p) => DestroyMeshContainer(a, (_D3DXMESHCONTAINER *)(p));
     static public unsafe CAllocateHierarchy *lpAlloc;
 
     /// <summary>
     /// The allocator that frees the skinned meshes' frame trees: its vtable follows it, with
-    /// DestroyFrame (sy) in slot 2 and DestroyMeshContainer in slot 3.
+    /// DestroyFrame in slot 2 and DestroyMeshContainer in slot 3.
     /// </summary>
     static public unsafe CAllocateHierarchy *GetAlloc()
     {
@@ -945,16 +945,17 @@ static internal partial class Module
     }
 
     /// <summary>
-    /// Frees the frame tree through the allocator, then clears the fields as ta does.
+    /// Frees the frame tree through the allocator, then clears the fields that SkinMesh_Construct
+    /// clears.
     /// </summary>
-    static public unsafe void tc(CSkinMesh9 *a)
+    static public unsafe void SkinMesh_Free(CSkinMesh9 *a)
     {
         if (*(int *)(a) != 0)
         {
             D3DXFrameDestroy(*(_D3DXFRAME **)(a), (ID3DXAllocateHierarchy *)(GetAlloc()));
         }
 
-        ta(a);
+        SkinMesh_Construct(a);
     }
 
     /// <summary>
@@ -962,7 +963,7 @@ static internal partial class Module
     /// vertex format (GetFVF slot 6, CloneMeshFVF slot 11); a container without skin info keeps
     /// its mesh.
     /// </summary>
-    static public unsafe int te(CSkinMesh9 *a, D3DXMESHCONTAINER_DERIVED *pMeshContainer)
+    static public unsafe int SkinMesh_GenerateSkinnedMesh(CSkinMesh9 *a, D3DXMESHCONTAINER_DERIVED *pMeshContainer)
     {
         byte *c = (byte *)(pMeshContainer);
         if (*(int *)(c + 28) == 0)
@@ -981,7 +982,7 @@ static internal partial class Module
     /// Points each bone of a skinned container (GetNumBones slot 9, GetBoneName slot 15) at the
     /// combined matrix of the frame of that name; E_FAIL when a bone has no frame.
     /// </summary>
-    static public unsafe int tf(CSkinMesh9 *a, _D3DXMESHCONTAINER *pMeshContainerBase)
+    static public unsafe int SkinMesh_SetupContainerBones(CSkinMesh9 *a, _D3DXMESHCONTAINER *pMeshContainerBase)
     {
         byte *c = (byte *)(pMeshContainerBase);
         void *skin = *(void **)(c + 28);

@@ -174,4 +174,4 @@ int D3DXFrameDestroy(void *frame, void *alloc)
 }
 
 /* The drawing member of the skinned mesh: the build maps its decorated name to this one. */
-void ub(void *a, void *c, void *f) { }
+void SkinMesh_DrawMeshContainer(void *a, void *c, void *f) { }

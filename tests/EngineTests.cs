@@ -78,11 +78,11 @@ public unsafe class EngineTests
     public void ColoursAndMaths()
     {
         D3DXCOLOR c, d, m;
-        Module.rb(&c, 0x80FF0000);
+        Module.Color_Construct(&c, 0x80FF0000);
         Assert.Equal((1F, 0F, 0F), (c.r, c.g, c.b));
         Assert.Equal(0.502F, c.a, 3);
-        Module.rb(&d, 0.5F, -0.2F, 1.3F, 1F);
-        Assert.Equal(0xFF8000FFu, Module.rc(&d));
+        Module.Color_Construct(&d, 0.5F, -0.2F, 1.3F, 1F);
+        Assert.Equal(0xFF8000FFu, Module.Color_ToArgb(&d));
         Module.D3DXColorModulate(&m, &c, &d);
         Assert.Equal((0.5F, 0F, 0F), (m.r, m.g, m.b));
         D3DXMATRIX a, b, r;
@@ -93,18 +93,18 @@ public unsafe class EngineTests
         Module.MatRotYawPitchRoll(&r, 0.5F, 0, 0);
         Assert.Equal(a._13, r._13, 5);
         Module.MatIdent(&b);
-        Module.ps(&a, &b);
+        Module.Matrix_MulAssign(&a, &b);
         Assert.Equal(Math.Cos(0.5), a._11, 5);
         D3DXQUATERNION q, qc;
-        Module.qp(&q, 1, 2, 3, 4);
+        Module.Quaternion_Construct(&q, 1, 2, 3, 4);
         Module.D3DXQuaternionConjugate(&qc, &q);
         Assert.Equal((-1F, -2F, -3F, 4F), (qc.x, qc.y, qc.z, qc.w));
         D3DXVECTOR3 u, v, w;
-        Module.pl(&u, 1, 2, 3);
-        Module.pl(&v, 4, 5, 6);
-        Module.qi(&u, &w, &v);
-        Module.ts(&w, &u);
-        Module.qu(&w, &w, 2);
+        Module.Vector3_Construct(&u, 1, 2, 3);
+        Module.Vector3_Construct(&v, 4, 5, 6);
+        Module.Vector3_Add(&u, &w, &v);
+        Module.Vector3_SubAssign(&w, &u);
+        Module.Vector3_Scale(&w, &w, 2);
         Assert.Equal((8F, 10F, 12F), (w.x, w.y, w.z));
     }
 
@@ -113,12 +113,12 @@ public unsafe class EngineTests
     {
         for (uint n = 1; n < 40; n += 13)
         {
-            byte *p = (byte *)Module.so(n);
+            byte *p = (byte *)Module.AlignedNew(n);
             Assert.Equal(0, (int)p & 15);
             Assert.InRange(p[-1], 1, 16);
-            Module.sp(p);
+            Module.AlignedDelete(p);
         }
-        Module.sp(null);
+        Module.AlignedDelete(null);
         sbyte *copy;
         fixed (byte *name = Module.Ansi("Bone"))
         {

@@ -46,9 +46,9 @@ public unsafe class FrameTests
     {
         CSkinMesh9 *a = (CSkinMesh9 *)Module.@new(432);
         Module.memset(a, 0xCD, 432);
-        Module.ta(a);
-        Module.tl(a, 1);
-        Module.pp(a, 1);
+        Module.SkinMesh_Construct(a);
+        Module.SkinMesh_SetSkinningMethod(a, 1);
+        Module.SkinMesh_Delete(a, 1);
     }
 
     [Fact]
@@ -56,12 +56,12 @@ public unsafe class FrameTests
     {
         CSkinMesh9 m;
         CSkinMesh9 *a = &m;
-        Module.ta(a);
+        Module.SkinMesh_Construct(a);
         byte *root = Frame("root", 1, 0, 0), arm = Frame("arm", 0, 2, 0), side = Frame("side", 0, 0, 3);
         *(byte **)(root + 76) = arm;
         *(byte **)(root + 72) = side;
         *(byte **)a = root;
-        Module.ti(a, (_D3DXFRAME *)root, null);
+        Module.SkinMesh_UpdateFrameMatrices(a, (_D3DXFRAME *)root, null);
         D3DXMATRIX *armM = (D3DXMATRIX *)(arm + 80), sideM = (D3DXMATRIX *)(side + 80);
         Assert.Equal((1F, 2F, 0F), (armM->_41, armM->_42, armM->_43));
         Assert.Equal((0F, 0F, 3F), (sideM->_41, sideM->_42, sideM->_43));
@@ -77,18 +77,18 @@ public unsafe class FrameTests
         }
         void *plainMesh = *(void **)(plain + 8);
         bone = "arm";
-        Assert.Equal(0, Module.tg(a, (_D3DXFRAME *)root));
+        Assert.Equal(0, Module.SkinMesh_SetupBones(a, (_D3DXFRAME *)root));
         Assert.True((*(D3DXMATRIX ***)(skinned + 40))[0] == armM);
         bone = "leg";
-        Assert.Equal(-2147467259, Module.tg(a, (_D3DXFRAME *)root));
-        Module.th(a, (_D3DXFRAME *)root);
+        Assert.Equal(-2147467259, Module.SkinMesh_SetupBones(a, (_D3DXFRAME *)root));
+        Module.SkinMesh_DrawFrame(a, (_D3DXFRAME *)root);
 
-        Assert.Equal(0, Module.tl(a, 2));
+        Assert.Equal(0, Module.SkinMesh_SetSkinningMethod(a, 2));
         Assert.True(*(void **)(skinned + 8) != null && *(void **)(plain + 8) == plainMesh);
         Assert.Equal(2, *(int *)((byte *)a + 324));
 
         released = 0;
-        Module.pp(a, 0);
+        Module.SkinMesh_Delete(a, 0);
         Assert.Equal((1, 0, 0), (released, *(int *)a, *(int *)((byte *)a + 324)));
     }
 }

@@ -27,26 +27,26 @@ public unsafe class ScreenTests
         CWaveSoundRead r;
         byte *buf = stackalloc byte[8];
         uint n;
-        Module.sh(&r);
+        Module.WaveSoundRead_Construct(&r);
         fixed (byte *f = Module.Ansi("t.wav"))
         {
-            Assert.Equal(0, Module.sj(&r, (sbyte *)f));
+            Assert.Equal(0, Module.WaveSoundRead_Open(&r, (sbyte *)f));
         }
         byte *fmt = *(byte **)&r;
         Assert.Equal((1, 8000, 0), (*(short *)fmt, *(int *)(fmt + 4), *(short *)(fmt + 16)));
-        Module.sl(&r, 4, buf, &n);
+        Module.WaveSoundRead_Read(&r, 4, buf, &n);
         Assert.Equal((4u, 4), (n, (int)buf[3]));
-        Module.sl(&r, 4, buf, &n);
+        Module.WaveSoundRead_Read(&r, 4, buf, &n);
         Assert.Equal((2u, 6, 0u), (n, (int)buf[1], *(uint *)((byte *)&r + 12)));
         foreach (string bad in new[] { "t.txt", "missing.wav" })
         {
             fixed (byte *f = Module.Ansi(bad))
             {
-                Assert.Equal(-2147467259, Module.sj(&r, (sbyte *)f));
+                Assert.Equal(-2147467259, Module.WaveSoundRead_Open(&r, (sbyte *)f));
             }
             Assert.True(*(void **)&r == null);
         }
-        Module.si(&r);
+        Module.WaveSoundRead_Destruct(&r);
     }
 
     [Fact]
