@@ -90,38 +90,33 @@ static internal partial class Module
     [DllImport("ザ・ねずみ無双.dll", EntryPoint="_WinMainCRTStartup", CallingConvention=CallingConvention.Cdecl)] public static extern uint _WinMainCRTStartup();
     static public float cosf(float _X)
     {
-        float x = (float)(cos((double)_X));
-        return (x);
+        return ((float)(cos((double)_X)));
     }
     
     static public float sinf(float _X)
     {
-        float x = (float)(sin((double)_X));
-        return (x);
+        return ((float)(sin((double)_X)));
     }
     
     static public float cos(float _X)
     {
-        float x = cosf(_X);
-        return (x);
+        return (cosf(_X));
     }
     
     static public float sin(float _X)
     {
-        float x = sinf(_X);
-        return (x);
+        return (sinf(_X));
     }
     
     static public unsafe D3DXMATRIX *Matrix_Construct(D3DXMATRIX *a)
     {
-        D3DXMATRIX *x = a;
     
-        return (x);
+        return (a);
     }
     
-    static public unsafe D3DXFLOAT16 *Float16_Assign(D3DXFLOAT16 *a, D3DXFLOAT16 *__unnamed000)
+    static public unsafe D3DXFLOAT16 *Float16_Assign(D3DXFLOAT16 *a, D3DXFLOAT16 *v)
     {
-        *(ushort *)(a) = *(ushort *)(__unnamed000);
+        *(ushort *)(a) = *(ushort *)(v);
         return (a);
     }
     
@@ -134,14 +129,13 @@ static internal partial class Module
         return (a);
     }
     
-    static public unsafe D3DXVECTOR3 *Vector3_AddAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_AddAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *v)
     {
-        *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
-        *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
-        *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) + *(float *)((byte *)(__unnamed000) + 8);
+        *(float *)(a) = *(float *)(a) + *(float *)(v);
+        *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(v) + 4);
+        *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) + *(float *)((byte *)(v) + 8);
     
-        D3DXVECTOR3 *x = a;
-        return (x);
+        return (a);
     }
     
     static public unsafe D3DXVECTOR4 *Vector4_Construct(D3DXVECTOR4 *a, float x, float y, float z, float w)
@@ -277,8 +271,7 @@ static internal partial class Module
             delete((void *)(a));
         }
         
-        CSkinMesh9 *d = a;
-        return ((void *)(d));
+        return (a);
     }
     
     /// <summary>
@@ -450,9 +443,8 @@ static internal partial class Module
     
     static public unsafe D3DXVECTOR3 *Vector3_Construct(D3DXVECTOR3 *a)
     {
-        D3DXVECTOR3 *x = a;
     
-        return (x);
+        return (a);
     }
     
     static public unsafe _D3DXMATRIXA16 *MatrixA16_Construct(_D3DXMATRIXA16 *a)
@@ -462,12 +454,11 @@ static internal partial class Module
         return (a);
     }
     
-    static public unsafe D3DXMATRIX *Matrix_MulAssign(D3DXMATRIX *a, D3DXMATRIX *__unnamed000)
+    static public unsafe D3DXMATRIX *Matrix_MulAssign(D3DXMATRIX *a, D3DXMATRIX *m)
         {
-            D3DXMatrixMultiply(a, a, __unnamed000);
+            D3DXMatrixMultiply(a, a, m);
             
-        D3DXMATRIX *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe D3DXMATRIX *D3DXMatrixIdentity(D3DXMATRIX *pOut)
@@ -488,9 +479,8 @@ static internal partial class Module
         *((float *)((byte *)(pOut) + 40)) = 1f;
         *((float *)((byte *)(pOut) + 20)) = 1f;
         *((float *)((byte *)(pOut) + 0)) = 1f;
-        D3DXMATRIX *x = pOut;
 
-        return (x);
+        return (pOut);
     }
     
     static public unsafe _OMC *Omc_Construct(_OMC *a)
@@ -536,45 +526,38 @@ static internal partial class Module
     
     static public unsafe IDirect3DDevice9 *GetDevice()
     {
-        IDirect3DDevice9 *x = lpD3DDevice;
-        return (x);
+        return (lpD3DDevice);
     }
     
     static public unsafe ID3DXSprite *GetSprite()
     {
-        ID3DXSprite *x = lpSprite;
-        return (x);
+        return (lpSprite);
     }
     
     static public unsafe ID3DXFont *GetFont()
     {
-        ID3DXFont *x = lpFont;
-        return (x);
+        return (lpFont);
     }
     
     static public unsafe IDirect3DSurface9 *GetBackBuffer()
     {
-        IDirect3DSurface9 *x = lpBackbuffer;
-        return (x);
+        return (lpBackbuffer);
     }
     
     static public float atanf(float _X)
     {
-        float x = (float)(atan(_X));
-        return (x);
+        return ((float)(atan(_X)));
     }
     
     static public float tanf(float _X)
     {
-        float x = (float)(tan(_X));
-        return (x);
+        return ((float)(tan(_X)));
     }
     
     static public unsafe D3DXVECTOR2 *Vector2_Construct(D3DXVECTOR2 *a)
     {
-        D3DXVECTOR2 *x = a;
     
-        return (x);
+        return (a);
     }
     
     static public unsafe D3DXVECTOR2 *Vector2_Construct(D3DXVECTOR2 *a, float x, float y)
@@ -727,14 +710,12 @@ static internal partial class Module
     
     static public float sqrtf(float _X)
     {
-        float x = (float)(sqrt((double)_X));
-        return (x);
+        return ((float)(sqrt((double)_X)));
     }
     
     static public float sqrt(float _X)
     {
-        float x = sqrtf(_X);
-        return (x);
+        return (sqrtf(_X));
     }
     
     static public void Boss2_Release()
@@ -807,12 +788,11 @@ static internal partial class Module
             *fRot = z * 5F;
         }
     
-    static public unsafe D3DXVECTOR3 *Vector3_Add(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Add(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *v)
         {
-            Vector3_Construct(b, *(float *)(a) + *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) + *(float *)((byte *)(__unnamed000) + 8));
+            Vector3_Construct(b, *(float *)(a) + *(float *)(v), *(float *)((byte *)(a) + 4) + *(float *)((byte *)(v) + 4), *(float *)((byte *)(a) + 8) + *(float *)((byte *)(v) + 8));
             
-        D3DXVECTOR3 *x = b;
-            return (x);
+            return (b);
         }
     
     static public void Boss3_Release()
@@ -851,15 +831,13 @@ static internal partial class Module
     
     static public float acosf(float _X)
     {
-        float x = (float)(acos((double)_X));
-        return (x);
+        return ((float)(acos((double)_X)));
     }
     
     static public unsafe D3DXQUATERNION *Quaternion_Construct(D3DXQUATERNION *a)
     {
-        D3DXQUATERNION *x = a;
     
-        return (x);
+        return (a);
     }
     
     static public unsafe D3DXQUATERNION *Quaternion_Construct(D3DXQUATERNION *a, float x, float y, float z, float w)
@@ -881,9 +859,8 @@ static internal partial class Module
         *(float *)((byte *)(pOut) + 4) = -(*(float *)((byte *)(pQ) + 4));
         *(float *)((byte *)(pOut) + 8) = -(*(float *)((byte *)(pQ) + 8));
         *(float *)((byte *)(pOut) + 12) = *(float *)((byte *)(pQ) + 12);
-        D3DXQUATERNION *x = pOut;
 
-        return (x);
+        return (pOut);
     }
     
     /// <summary>
@@ -1218,8 +1195,7 @@ static internal partial class Module
                 back = 1;
             }
             
-            short x = back;
-            return (x);
+            return (back);
         }
     
     static public unsafe void Jumping(float *fy, float *HW_Rot, float yp, float rp)
@@ -1276,16 +1252,14 @@ static internal partial class Module
     {
         Vector3_Construct((D3DXVECTOR3 *)(a));
         
-        EXATHOLD *x = a;
-        return (x);
+        return (a);
     }
     
-    static public unsafe D3DXVECTOR3 *Vector3_Scale(D3DXVECTOR3 *a, D3DXVECTOR3 *b, float __unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Scale(D3DXVECTOR3 *a, D3DXVECTOR3 *b, float f)
         {
-            Vector3_Construct(b, *(float *)(a) * __unnamed000, *(float *)((byte *)(a) + 4) * __unnamed000, *(float *)((byte *)(a) + 8) * __unnamed000);
+            Vector3_Construct(b, *(float *)(a) * f, *(float *)((byte *)(a) + 4) * f, *(float *)((byte *)(a) + 8) * f);
             
-        D3DXVECTOR3 *x = b;
-            return (x);
+            return (b);
         }
     
     /// <summary>
@@ -1310,29 +1284,25 @@ static internal partial class Module
     {
         Vector3_Construct((D3DXVECTOR3 *)(a));
         
-        HOLE *x = a;
-        return (x);
+        return (a);
     }
     
     static public short GetHoleFlg()
     {
-        short ret = HoleFlg;
-    return ret;
+    return (HoleFlg);
     }
     
     static public unsafe CLASH *Clash_Construct(CLASH *a)
     {
         Vector3_Construct((D3DXVECTOR3 *)(a));
         
-        CLASH *x = a;
-        return (x);
+        return (a);
     }
     
     static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a)
     {
-        D3DXCOLOR *x = a;
     
-        return (x);
+        return (a);
     }
     
     /// <summary>
@@ -1481,32 +1451,29 @@ static internal partial class Module
     
     static public float GetSightLen()
     {
-        float ret = SightLen;
-        return ret;
+        return (SightLen);
     }
     
     static public unsafe LASER *Laser_Construct(LASER *a)
     {
         Vector3_Construct((D3DXVECTOR3 *)(a));
         
-        LASER *x = a;
-        return (x);
+        return (a);
     }
     
-    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a, _D3DCOLORVALUE *__unnamed000)
+    static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a, _D3DCOLORVALUE *c)
     {
-        *(float *)(a) = *(float *)(__unnamed000);
-        *(float *)((byte *)(a) + 4) = *(float *)((byte *)(__unnamed000) + 4);
-        *(float *)((byte *)(a) + 8) = *(float *)((byte *)(__unnamed000) + 8);
-        *(float *)((byte *)(a) + 12) = *(float *)((byte *)(__unnamed000) + 12);
+        *(float *)(a) = *(float *)(c);
+        *(float *)((byte *)(a) + 4) = *(float *)((byte *)(c) + 4);
+        *(float *)((byte *)(a) + 8) = *(float *)((byte *)(c) + 8);
+        *(float *)((byte *)(a) + 12) = *(float *)((byte *)(c) + 12);
     
         return (a);
     }
     
     static public unsafe _D3DCOLORVALUE *Color_ToColorValue(D3DXCOLOR *a)
     {
-        D3DXCOLOR *b = a;
-        return ((_D3DCOLORVALUE *)(b));
+        return ((_D3DCOLORVALUE *)(a));
     }
     
     static public void SetDammaged(short Dam)
@@ -1514,13 +1481,12 @@ static internal partial class Module
         sDammed = Dam;
     }
     
-    static public unsafe D3DXVECTOR2 *Vector2_AddAssign(D3DXVECTOR2 *a, D3DXVECTOR2 *__unnamed000)
+    static public unsafe D3DXVECTOR2 *Vector2_AddAssign(D3DXVECTOR2 *a, D3DXVECTOR2 *v)
         {
-            *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
-            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
+            *(float *)(a) = *(float *)(a) + *(float *)(v);
+            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(v) + 4);
             
-        D3DXVECTOR2 *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe POW *Pow_Construct(POW *a)
@@ -1529,8 +1495,7 @@ static internal partial class Module
         Vector2_Construct((D3DXVECTOR2 *)((byte *)(a) + 16));
         Vector2_Construct((D3DXVECTOR2 *)((byte *)(a) + 24));
         
-        POW *x = a;
-        return (x);
+        return (a);
     }
     
     /// <summary>
@@ -1573,9 +1538,7 @@ static internal partial class Module
     static public unsafe bool Update(POW *pow)
         {
             Accel(pow);
-            bool ret = PowMove(pow);
-        bool x = ret;
-            return (x);
+            return (PowMove(pow));
         }
     
     static public unsafe RING *Ring_Construct(RING *a)
@@ -1826,28 +1789,24 @@ static internal partial class Module
     
     static public unsafe int WaveSoundRead_Reset(CWaveSoundRead *a)
     {
-        int ret = WaveStartDataRead((HMMIO__ **)((byte *)(a) + 4), (_MMCKINFO *)((byte *)(a) + 8), (_MMCKINFO *)((byte *)(a) + 28));
-    return ret;
+    return (WaveStartDataRead((HMMIO__ **)((byte *)(a) + 4), (_MMCKINFO *)((byte *)(a) + 8), (_MMCKINFO *)((byte *)(a) + 28)));
     }
     
     static public unsafe int WaveSoundRead_Read(CWaveSoundRead *a, uint nSizeToRead, byte *pbData, uint *pnSizeRead)
     {
-        int ret = WaveReadFile(*(HMMIO__ **)((byte *)(a) + 4), nSizeToRead, pbData, (_MMCKINFO *)((byte *)(a) + 8), pnSizeRead);
-    return ret;
+    return (WaveReadFile(*(HMMIO__ **)((byte *)(a) + 4), nSizeToRead, pbData, (_MMCKINFO *)((byte *)(a) + 8), pnSizeRead));
     }
     
     static public unsafe int WaveSoundRead_Close(CWaveSoundRead *a)
         {
             mmioClose(*(HMMIO__ **)((byte *)(a) + 4), 0);
             *(int *)((byte *)(a) + 4) = 0;
-            int ret = 0;
-        return ret;
+        return (0);
         }
     
     static public unsafe float *Matrix_ToFloats(D3DXMATRIX *a)
     {
-        D3DXMATRIX *b = a;
-        return ((float *)(b));
+        return ((float *)(a));
     }
     
     /// <summary>
@@ -1856,9 +1815,9 @@ static internal partial class Module
     /// that byte always exists. Example: mem at ...0x1004 gives ofs 12 and a returned address of
     /// ...0x1010. On a failed allocation null is returned unchanged.
     /// </summary>
-    static public unsafe void *AlignedNew(uint __unnamed000)
+    static public unsafe void *AlignedNew(uint size)
         {
-        byte *mem = (byte *)(@new(__unnamed000 + 16));
+        byte *mem = (byte *)(@new(size + 16));
         if (mem != null)
             {
             // The shift is 16 minus the low four bits, so its range is 1 to 16 and never 0, which
@@ -1868,8 +1827,7 @@ static internal partial class Module
                 *(mem - 1) = ofs;
             }
             
-        byte *x = mem;
-            return ((void *)(x));
+            return (mem);
         }
     
     /// <summary>
@@ -1877,11 +1835,11 @@ static internal partial class Module
     /// find the real block start, so passing any other pointer frees the wrong address. Null is
     /// ignored.
     /// </summary>
-    static public unsafe void AlignedDelete(void *__unnamed000)
+    static public unsafe void AlignedDelete(void *p)
     {
-        if (__unnamed000 != null)
+        if (p != null)
             {
-        var block =(byte *)((byte *)(__unnamed000) - *(byte *)((byte *)(__unnamed000) - 1));
+        var block =(byte *)((byte *)(p) - *(byte *)((byte *)(p) - 1));
                 delete((void*)(block));
             }
             
@@ -1890,12 +1848,11 @@ static internal partial class Module
     /// <summary>
     /// Copies all 16 floats (64 bytes) of the matrix.
     /// </summary>
-    static public unsafe _D3DXMATRIXA16 *MatrixA16_Assign(_D3DXMATRIXA16 *a, D3DXMATRIX *__unnamed000)
+    static public unsafe _D3DXMATRIXA16 *MatrixA16_Assign(_D3DXMATRIXA16 *a, D3DXMATRIX *m)
         {
-            memcpy((void*)(a), (void*)(__unnamed000), 64);
+            memcpy((void*)(a), (void*)(m), 64);
             
-        _D3DXMATRIXA16 *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *d, float r, float g, float b, float a)
@@ -1908,15 +1865,14 @@ static internal partial class Module
         return (d);
     }
     
-    static public unsafe D3DXCOLOR *Color_AddAssign(D3DXCOLOR *a, D3DXCOLOR *__unnamed000)
+    static public unsafe D3DXCOLOR *Color_AddAssign(D3DXCOLOR *a, D3DXCOLOR *c)
         {
-            *(float *)(a) = *(float *)(a) + *(float *)(__unnamed000);
-            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(__unnamed000) + 4);
-            *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) + *(float *)((byte *)(__unnamed000) + 8);
-            *(float *)((byte *)(a) + 12) = *(float *)((byte *)(a) + 12) + *(float *)((byte *)(__unnamed000) + 12);
+            *(float *)(a) = *(float *)(a) + *(float *)(c);
+            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) + *(float *)((byte *)(c) + 4);
+            *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) + *(float *)((byte *)(c) + 8);
+            *(float *)((byte *)(a) + 12) = *(float *)((byte *)(a) + 12) + *(float *)((byte *)(c) + 12);
             
-        D3DXCOLOR *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe D3DXCOLOR *D3DXColorModulate(D3DXCOLOR *pOut, D3DXCOLOR *pC1, D3DXCOLOR *pC2)
@@ -1925,16 +1881,14 @@ static internal partial class Module
         *(float *)((byte *)(pOut) + 4) = *(float *)((byte *)(pC1) + 4) * *(float *)((byte *)(pC2) + 4);
         *(float *)((byte *)(pOut) + 8) = *(float *)((byte *)(pC1) + 8) * *(float *)((byte *)(pC2) + 8);
         *(float *)((byte *)(pOut) + 12) = *(float *)((byte *)(pC1) + 12) * *(float *)((byte *)(pC2) + 12);
-        D3DXCOLOR *x = pOut;
 
-        return (x);
+        return (pOut);
     }
     
     static public unsafe ID3DXAllocateHierarchy *AllocateHierarchy_Construct(ID3DXAllocateHierarchy *a)
     {
-        ID3DXAllocateHierarchy *x = a;
     
-        return (x);
+        return (a);
     }
     
     /// <summary>
@@ -1996,8 +1950,7 @@ static internal partial class Module
             pFrameToFree = null;
             }
             
-        int ret = 0;
-            return (ret);
+            return (0);
         }
     
     /// <summary>
@@ -2138,8 +2091,7 @@ static internal partial class Module
                 }
             }
 
-            int ret = hr;
-            return (ret);
+            return (hr);
         }
     
     /// <summary>
@@ -2211,16 +2163,14 @@ static internal partial class Module
             hit += 5;
             }
             
-            short ret = hit;
-            return (ret);
+            return (hit);
         }
     
-    static public unsafe D3DXVECTOR3 *Vector3_Sub(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_Sub(D3DXVECTOR3 *a, D3DXVECTOR3 *b, D3DXVECTOR3 *v)
         {
-            Vector3_Construct(b, *(float *)(a) - *(float *)(__unnamed000), *(float *)((byte *)(a) + 4) - *(float *)((byte *)(__unnamed000) + 4), *(float *)((byte *)(a) + 8) - *(float *)((byte *)(__unnamed000) + 8));
+            Vector3_Construct(b, *(float *)(a) - *(float *)(v), *(float *)((byte *)(a) + 4) - *(float *)((byte *)(v) + 4), *(float *)((byte *)(a) + 8) - *(float *)((byte *)(v) + 8));
             
-        D3DXVECTOR3 *x = b;
-            return (x);
+            return (b);
         }
     
     static public unsafe DENCHI *Denchi_Construct(DENCHI *a)
@@ -2228,8 +2178,7 @@ static internal partial class Module
         Vector3_Construct((D3DXVECTOR3 *)(a));
         Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 12));
         Objs_Construct((_OBJS *)((byte *)(a) + 24));
-        DENCHI *x = a;
-        return (x);
+        return (a);
     }
     
     /// <summary>
@@ -2375,32 +2324,28 @@ static internal partial class Module
             Vector3_Construct((D3DXVECTOR3 *)(a));
             Vector3_Construct((D3DXVECTOR3 *)((byte *)(a) + 12));
             
-        NEEDLE *x = a;
-            return (x);
+            return (a);
         }
     
-    static public unsafe D3DXVECTOR3 *Vector3_SubAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *__unnamed000)
+    static public unsafe D3DXVECTOR3 *Vector3_SubAssign(D3DXVECTOR3 *a, D3DXVECTOR3 *v)
         {
-            *(float *)(a) = *(float *)(a) - *(float *)(__unnamed000);
-            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) - *(float *)((byte *)(__unnamed000) + 4);
-            *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) - *(float *)((byte *)(__unnamed000) + 8);
+            *(float *)(a) = *(float *)(a) - *(float *)(v);
+            *(float *)((byte *)(a) + 4) = *(float *)((byte *)(a) + 4) - *(float *)((byte *)(v) + 4);
+            *(float *)((byte *)(a) + 8) = *(float *)((byte *)(a) + 8) - *(float *)((byte *)(v) + 8);
             
-        D3DXVECTOR3 *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe D3DXVECTOR3 *Vector3_Scale(D3DXVECTOR3 *a, float f, D3DXVECTOR3 *v)
         {
             Vector3_Construct(a, f * *(float *)(v), f * *(float *)((byte *)(v) + 4), f * *(float *)((byte *)(v) + 8));
             
-        D3DXVECTOR3 *x = a;
-            return (x);
+            return (a);
         }
     
     static public unsafe float *Vector3_ToFloats(D3DXVECTOR3 *a)
     {
-        D3DXVECTOR3 *b = a;
-        return ((float *)(b));
+        return ((float *)(a));
     }
     
     /// <summary>
@@ -2489,8 +2434,7 @@ static internal partial class Module
     
     static public float GetLenXZ(float x1, float z1, float x2, float z2)
     {
-        float ret = (float)(sqrt((double)((x1 - x2) * (x1 - x2) + (z1 - z2) * (z1 - z2))));
-        return (ret);
+        return ((float)(sqrt((double)((x1 - x2) * (x1 - x2) + (z1 - z2) * (z1 - z2)))));
     }
     
     /// <summary>
@@ -2547,8 +2491,7 @@ static internal partial class Module
                 hBound = 1;
             }
             
-            short ret = (short)(hBound);
-            return (ret);
+            return (hBound);
         }
     
     /// <summary>
