@@ -1,8 +1,8 @@
 # Builds the game (net48) and the stand-in library (32-bit C) into build/, and runs both on the
 # 32-bit Mono that .ci/run sets up in $(MONO32). The library's file name is taken from the
-# DllImports of src/Module1.cs.
-NAME := $(shell grep -m1 -o 'DllImport[^"]*"[^"]*' src/Module1.cs | cut -d'"' -f2)
-UB := $(shell grep -o 'EntryPoint="?ub@[^"]*' src/Module1.cs | cut -d'"' -f2)
+# DllImports of src/Game.cs.
+NAME := $(shell grep -m1 -o 'DllImport[^"]*"[^"]*' src/Game.cs | cut -d'"' -f2)
+UB := $(shell grep -o 'EntryPoint="?ub@[^"]*' src/Game.cs | cut -d'"' -f2)
 MONO32 ?= /opt/mono32
 MONO := MONO_CFG_DIR=$(MONO32)/etc $(MONO32)/usr/bin/mono-sgen
 XUNIT = $(shell dotnet nuget locals global-packages -l | sed "s/^global-packages: //")xunit.runner.console/2.9.3/tools/net48/xunit.console.exe

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-// The structs of the 32-bit layout that src/Module1.cs reads by byte offset. The D3DX value types
+// The structs of the 32-bit layout that src/Game.cs reads by byte offset. The D3DX value types
 // that are passed by value have their fields; the game's own structs have their size, and the
 // offsets of their fields are given where a function first uses them.
 
