@@ -268,7 +268,7 @@ static internal partial class Module
         SkinMesh_Destruct(a);
         if (((int)(b) & 1) != 0)
         {
-            delete((void *)(a));
+            delete(a);
         }
         
         return (a);
@@ -389,41 +389,41 @@ static internal partial class Module
             switch (pKey)
             {
             case 0:
-                vk = (int)(38);
+                vk = 38;
                 break;
             case 1:
-                vk = (int)(40);
+                vk = 40;
                 break;
             case 2:
-                vk = (int)(37);
+                vk = 37;
                 break;
             case 3:
-                vk = (int)(39);
+                vk = 39;
                 break;
             case 4:
-                vk = (int)(90);
+                vk = 90;
                 break;
             case 5:
-                vk = (int)(88);
+                vk = 88;
                 break;
             case 6:
-                vk = (int)(81);
+                vk = 81;
                 break;
             case 7:
-                vk = (int)(87);
+                vk = 87;
                 break;
             case 8:
-                vk = (int)(65);
+                vk = 65;
                 break;
             case 9:
-                vk = (int)(83);
+                vk = 83;
                 break;
             case 10:
                 return ret;
             case 11:
                 return ret;
             case 12:
-                vk = (int)(32);
+                vk = 32;
                 break;
             default:
                 return ret;
@@ -1839,8 +1839,8 @@ static internal partial class Module
     {
         if (p != null)
             {
-        var block =(byte *)((byte *)(p) - *(byte *)((byte *)(p) - 1));
-                delete((void*)(block));
+        var block = (byte *)(p) - *((byte *)(p) - 1);
+                delete(block);
             }
             
         }
@@ -1850,7 +1850,7 @@ static internal partial class Module
     /// </summary>
     static public unsafe _D3DXMATRIXA16 *MatrixA16_Assign(_D3DXMATRIXA16 *a, D3DXMATRIX *m)
         {
-            memcpy((void*)(a), (void*)(m), 64);
+            memcpy(a, m, 64);
             
             return (a);
         }
@@ -1907,7 +1907,7 @@ static internal partial class Module
             return (-2147024882);
                 }
                 
-                memcpy((void*)(*pNewName), (void*)(Name), len);
+                memcpy(*pNewName, Name, len);
             }
             else
             {
@@ -1946,7 +1946,7 @@ static internal partial class Module
             
             if (pFrameToFree != null)
             {
-            delete((void *)(pFrameToFree));
+            delete(pFrameToFree);
             pFrameToFree = null;
             }
             
@@ -2134,7 +2134,7 @@ static internal partial class Module
             H = -1;
             }
             
-            D3DXCreateTextureFromFileExA(GetDevice(), fname, (uint)(W), (uint)(H), 1, 0, (int)_D3DFORMAT.D3DFMT_UNKNOWN, (int)_D3DPOOL.D3DPOOL_MANAGED, 1, uint.MaxValue, Color, (_D3DXIMAGE_INFO *)((byte *)(null)), (tagPALETTEENTRY *)((byte *)(null)), (IDirect3DTexture9 **)(lpTex));
+            D3DXCreateTextureFromFileExA(GetDevice(), fname, (uint)(W), (uint)(H), 1, 0, (int)_D3DFORMAT.D3DFMT_UNKNOWN, (int)_D3DPOOL.D3DPOOL_MANAGED, 1, uint.MaxValue, Color, null, null, lpTex);
         }
     
     /// <summary>
@@ -2143,7 +2143,7 @@ static internal partial class Module
     /// </summary>
     static public unsafe void LoadText2(IDirect3DTexture9 **lpTex, sbyte *fname)
         {
-            D3DXCreateTextureFromFileExA(GetDevice(), fname, 0, 0, 0, 0, (int)_D3DFORMAT.D3DFMT_A8R8G8B8, (int)_D3DPOOL.D3DPOOL_MANAGED, 3, 3, 0, (_D3DXIMAGE_INFO *)((byte *)(null)), (tagPALETTEENTRY *)((byte *)(null)), (IDirect3DTexture9 **)(lpTex));
+            D3DXCreateTextureFromFileExA(GetDevice(), fname, 0, 0, 0, 0, (int)_D3DFORMAT.D3DFMT_A8R8G8B8, (int)_D3DPOOL.D3DPOOL_MANAGED, 3, 3, 0, null, null, lpTex);
         }
     
     static public void SetAttackRot(float fRot)

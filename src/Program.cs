@@ -187,7 +187,7 @@ static internal partial class Module
             {
                 fixed (MAPOBJ *o = MapObj)
                 {
-                    MapObjNum = (short)(fread((void *)(o), 24, (uint)(MapObj.Length), fp));
+                    MapObjNum = (short)(fread(o, 24, (uint)(MapObj.Length), fp));
                 }
 
                 fclose(fp);
@@ -346,7 +346,7 @@ static internal partial class Module
 
             fixed (RANKING *r = Rank)
             {
-                if (fread((void *)(r), 12, (uint)(Rank.Length), fp) == Rank.Length)
+                if (fread(r, 12, (uint)(Rank.Length), fp) == Rank.Length)
                 {
                     ret = 0;
                 }
@@ -371,7 +371,7 @@ static internal partial class Module
 
             fixed (RANKING *r = Rank)
             {
-                fwrite((void *)(r), 12, (uint)(Rank.Length), fp);
+                fwrite(r, 12, (uint)(Rank.Length), fp);
             }
 
             fclose(fp);
@@ -413,7 +413,7 @@ static internal partial class Module
             for (int i = 0; i < Rank.Length; i += 1)
             {
                 byte *e = (byte *)(r) + i * 12;
-                memset((void *)(e), 0, 12);
+                memset(e, 0, 12);
                 e[0] = e[1] = e[2] = (byte)('-');
                 *(int *)(e + 8) = (Rank.Length - i) * 1000;
             }
@@ -496,11 +496,11 @@ static internal partial class Module
         }
 
         *ppwfxInfo = (tWAVEFORMATEX *)(@new((uint)(18 + cbExtraBytes)));
-        memcpy((void *)(*ppwfxInfo), (void *)(pcm), 16);
+        memcpy(*ppwfxInfo, pcm, 16);
         *(ushort *)((byte *)(*ppwfxInfo) + 16) = cbExtraBytes;
         if ((cbExtraBytes != 0 && mmioRead(hmmioIn, (sbyte *)((byte *)(*ppwfxInfo) + 18), cbExtraBytes) != cbExtraBytes) || mmioAscend(hmmioIn, &ckIn, 0) != 0)
         {
-            delete((void *)(*ppwfxInfo));
+            delete(*ppwfxInfo);
             *ppwfxInfo = null;
             return (-2147467259);
         }
@@ -918,7 +918,7 @@ static internal partial class Module
         if (lpAlloc == null)
         {
             void **a = (void **)(Marshal.AllocHGlobal(20));
-            a[0] = (void *)(a + 1);
+            a[0] = a + 1;
             a[1] = a[2] = null;
             a[3] = (void *)(Marshal.GetFunctionPointerForDelegate(DestroyFrameFn));
             a[4] = (void *)(Marshal.GetFunctionPointerForDelegate(DestroyMeshContainerFn));
@@ -940,7 +940,7 @@ static internal partial class Module
         Release(*(void **)(c + 28));
         Release(*(void **)(c + 36));
         delete(*(void **)(c + 40));
-        delete((void *)(c));
+        delete(c);
         return (0);
     }
 
