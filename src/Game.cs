@@ -1312,11 +1312,11 @@ static internal partial class Module
     /// </summary>
     static public unsafe D3DXCOLOR *Color_Construct(D3DXCOLOR *a, uint argb)
     {
-        float flag = 0.003921569F;
-        *(float *)(a) = flag * (byte)(argb >> 16);
-    *(float *)((byte *)(a) + 4) = flag * (byte)(argb >> 8);
-    *(float *)((byte *)(a) + 8) = flag * (byte)(argb);
-    *(float *)((byte *)(a) + 12) = flag * (byte)(argb >> 24);
+        float scale = 0.003921569F;
+        *(float *)(a) = scale * (byte)(argb >> 16);
+    *(float *)((byte *)(a) + 4) = scale * (byte)(argb >> 8);
+    *(float *)((byte *)(a) + 8) = scale * (byte)(argb);
+    *(float *)((byte *)(a) + 12) = scale * (byte)(argb >> 24);
 
     return (a);
     }
@@ -1351,7 +1351,6 @@ static internal partial class Module
                 
             }
             
-        uint c1 = a1;
         if (*(float *)((byte *)(a) + 4) >= 1F)
             {
                 a2 = 255;
@@ -1369,7 +1368,6 @@ static internal partial class Module
                 
             }
             
-        uint c2 = a2;
         if (*(float *)((byte *)(a) + 8) >= 1F)
             {
                 a3 = 255;
@@ -1387,7 +1385,6 @@ static internal partial class Module
                 
             }
             
-        uint c3 = a3;
         if (*(float *)((byte *)(a) + 12) >= 1F)
             {
                 a4 = 255;
@@ -1405,8 +1402,7 @@ static internal partial class Module
                 
             }
             
-        uint c4 = a4;
-        argb = c4 << 24 | c1 << 16 | c2 << 8 | c3;
+        argb = a4 << 24 | a1 << 16 | a2 << 8 | a3;
 
         return (argb);
     }
