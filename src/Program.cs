@@ -132,6 +132,15 @@ static internal partial class Module
 
     }
 
+    static public unsafe _iobuf *OpenFile(string fname, string mode)
+    {
+        fixed (byte *f = Ansi(fname), m = Ansi(mode))
+        {
+            return (fopen((sbyte *)(f), (sbyte *)(m)));
+        }
+
+    }
+
     /// <summary>
     /// The choice 10 replays the stage that was lost; any other is the state to load next.
     /// </summary>
@@ -180,19 +189,15 @@ static internal partial class Module
         lpEnemy = LoadMesh("data/enemy.x");
         lpWeapon = LoadMesh("data/weapon.x");
         MapObjNum = 0;
-        fixed (byte *f = Ansi("data/map" + NextGame + ".dat"), m = Ansi("rb"))
+        _iobuf *fp = OpenFile("data/map" + NextGame + ".dat", "rb");
+        if (fp != null)
         {
-            _iobuf *fp = fopen((sbyte *)(f), (sbyte *)(m));
-            if (fp != null)
+            fixed (MAPOBJ *o = MapObj)
             {
-                fixed (MAPOBJ *o = MapObj)
-                {
-                    MapObjNum = (short)(fread(o, 24, (uint)(MapObj.Length), fp));
-                }
-
-                fclose(fp);
+                MapObjNum = (short)(fread(o, 24, (uint)(MapObj.Length), fp));
             }
 
+            fclose(fp);
         }
 
         Mci("open data/bgm" + NextGame + ".wav type waveaudio alias BGM");
@@ -336,47 +341,39 @@ static internal partial class Module
     static public unsafe short Data_Load()
     {
         short ret = -1;
-        fixed (byte *f = Ansi("data/rank.dat"), m = Ansi("rb"))
+        _iobuf *fp = OpenFile("data/rank.dat", "rb");
+        if (fp == null)
         {
-            _iobuf *fp = fopen((sbyte *)(f), (sbyte *)(m));
-            if (fp == null)
-            {
-                return (ret);
-            }
-
-            fixed (RANKING *r = Rank)
-            {
-                if (fread(r, 12, (uint)(Rank.Length), fp) == Rank.Length)
-                {
-                    ret = 0;
-                }
-
-            }
-
-            fclose(fp);
+            return (ret);
         }
 
+        fixed (RANKING *r = Rank)
+        {
+            if (fread(r, 12, (uint)(Rank.Length), fp) == Rank.Length)
+            {
+                ret = 0;
+            }
+
+        }
+
+        fclose(fp);
         return (ret);
     }
 
     static public unsafe void Data_Save()
     {
-        fixed (byte *f = Ansi("data/rank.dat"), m = Ansi("wb"))
+        _iobuf *fp = OpenFile("data/rank.dat", "wb");
+        if (fp == null)
         {
-            _iobuf *fp = fopen((sbyte *)(f), (sbyte *)(m));
-            if (fp == null)
-            {
-                return ;
-            }
-
-            fixed (RANKING *r = Rank)
-            {
-                fwrite(r, 12, (uint)(Rank.Length), fp);
-            }
-
-            fclose(fp);
+            return ;
         }
 
+        fixed (RANKING *r = Rank)
+        {
+            fwrite(r, 12, (uint)(Rank.Length), fp);
+        }
+
+        fclose(fp);
     }
 
     /// <summary>
